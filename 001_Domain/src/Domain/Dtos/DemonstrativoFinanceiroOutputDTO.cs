@@ -1,0 +1,15 @@
+namespace Domain.Dtos;
+
+/// <summary>
+/// Statement header, one per store and period.
+/// </summary>
+public class DemonstrativoFinanceiroOutputDTO
+{
+    public int EmpresaId { get; set; }
+    public int LojaId { get; set; }
+    public string NumeroLoja { get; set; }
+    public int Id { get; set; }
+    public string Tipo { get; set; }
+    public DateTime Periodo { get; set; }
+    public string Observacao { get; set; }
+}

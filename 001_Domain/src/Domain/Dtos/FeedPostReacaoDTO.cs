@@ -1,0 +1,13 @@
+using Domain.Enums;
+
+namespace Domain.Dtos;
+
+/// <summary>
+/// Links one user to one post with a reaction of type EPostReacaoType.
+/// </summary>
+public class FeedPostReacaoDTO
+{
+    public long PostId { get; set; }
+    public int UsuarioId { get; set; }
+    public EPostReacaoType ReacaoId { get; set; }
+}

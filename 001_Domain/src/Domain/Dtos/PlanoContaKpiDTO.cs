@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Domain.Dtos
+{
+    /// <summary>
+    /// KPI target set on one account.
+    /// </summary>
+    public class PlanoContaKpiDTO
+    {
+        public int Id { get; set; }
+
+        public decimal Kpi { get; set; }
+    }
+}

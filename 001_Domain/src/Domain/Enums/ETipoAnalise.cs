@@ -1,0 +1,11 @@
+namespace Domain.Enums
+{
+    /// <summary>
+    /// Analise takes 2, following Alerta = 1.
+    /// </summary>
+    public enum ETipoAnalise
+    {
+        Alerta = 1,
+        Analise
+    }
+}

@@ -1,0 +1,11 @@
+namespace Domain.Filters
+{
+    /// <summary>
+    /// Defaults select status "A" and layouts "E" and "A" as a comma list.
+    /// </summary>
+    public class GrupoContaFilter
+    {
+        public string Status { get; set; } = "A";
+        public string Layout { get; set; } = "E,A";
+    }
+}

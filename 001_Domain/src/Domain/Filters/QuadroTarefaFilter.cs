@@ -1,0 +1,10 @@
+namespace Domain.Filters
+{
+    /// <summary>
+    /// Default includes both "A" and "I" statuses.
+    /// </summary>
+    public class QuadroTarefaFilter
+    {
+        public string Status { get; set; } = "A,I";
+    }
+}

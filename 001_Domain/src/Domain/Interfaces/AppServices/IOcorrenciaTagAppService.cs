@@ -1,0 +1,17 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Domain.Interfaces.AppServices;
+
+/// <summary>
+/// Tag contract for occurrences, looked up by layout.
+/// </summary>
+public interface IOcorrenciaTagAppService
+{
+    /// <summary>
+    /// One call covers both insert and update of a tag.
+    /// </summary>
+    Task<bool> IncluirOuAlterar(OcorrenciaTag ocorrenciaTag, UserAuthDTO userAuth);
+
+    Task<OcorrenciaTag> BuscarPorLayout(int empresaId, string layout);
+}

@@ -1,0 +1,12 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Domain.Interfaces.AppServices;
+
+/// <summary>
+/// Bulk item insert, separate from the budget service's own item methods.
+/// </summary>
+public interface IOrcamentoItemAppService
+{
+    Task<bool> Incluir(ICollection<OrcamentoItem> orcamentoItens, UserAuthDTO userAuth);
+}

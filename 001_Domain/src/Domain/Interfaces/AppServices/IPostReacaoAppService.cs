@@ -1,0 +1,16 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Domain.Interfaces.AppServices;
+
+/// <summary>
+/// Reaction contract for posts.
+/// </summary>
+public interface IPostReacaoAppService
+{
+    Task<bool> Incluir(PostReacao postReacao, UserAuthDTO userAuth);
+    /// <summary>
+    /// Removes a reaction by post id and reaction id.
+    /// </summary>
+    Task<bool> Excluir(long postId, short reacaoId, UserAuthDTO userAuth);
+}

@@ -1,0 +1,17 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Domain.Interfaces.AppServices
+{
+    /// <summary>
+    /// Connection-log contract.
+    /// </summary>
+    public interface ITimeLogConnectionAppService : IAppServiceBase<TimeLogConnection>
+    {
+        /// <summary>
+        /// Records one connection entry.
+        /// </summary>
+        Task<bool> Registrar(TimeLogConnection timeLogConnection);
+        Task<ICollection<TimeLogConnectionDTO>> BuscarPor(DateTime dataInicial, DateTime dataFinal);
+    }
+}

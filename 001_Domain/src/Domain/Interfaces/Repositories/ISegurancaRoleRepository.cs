@@ -1,0 +1,16 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Domain.Interfaces.Repositories
+{
+    /// <summary>
+    /// Security roles. The list carries no company scope.
+    /// </summary>
+    public interface ISegurancaRoleRepository : IRepositoryBase<SegurancaRole>
+    {
+        /// <summary>
+        /// Returns every role as output DTOs.
+        /// </summary>
+        Task<ICollection<SegurancaRoleOutputDTO>> BuscarTodos();
+    }
+}

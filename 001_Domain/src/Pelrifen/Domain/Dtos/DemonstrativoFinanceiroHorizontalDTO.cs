@@ -1,0 +1,61 @@
+namespace Pelrifen.Domain.Dtos;
+
+/// <summary>
+/// Financial statement pivoted by month: amount and vertical share per month, plus a yearly total.
+/// </summary>
+public class DemonstrativoFinanceiroHorizontalDTO
+{
+    public int LojaId { get; set; }
+    public int Id { get; set; }
+    public int Item { get; set; }
+    public int Grupo { get; set; }
+    public int SubGrupo { get; set; }
+    public int? GrupoContaId { get; set; }
+    public int? PlanoContaId { get; set; }
+    public string Descricao { get; set; }
+    public string Tipo { get; set; }
+    /// <summary>
+    /// January has no horizontal-analysis field, since there is no earlier month in the row to
+    /// compare with.
+    /// </summary>
+    public decimal Jan_VlrRealiz { get; set; }
+    public decimal Jan_Per_Av { get; set; }
+    public decimal Fev_VlrRealiz { get; set; }
+    public decimal Fev_Per_Av { get; set; }
+    public decimal Fev_Per_Ah { get; set; }
+    public decimal Mar_VlrRealiz { get; set; }
+    public decimal Mar_Per_Av { get; set; }
+    public decimal Mar_Per_Ah { get; set; }
+    public decimal Abr_VlrRealiz { get; set; }
+    public decimal Abr_Per_Av { get; set; }
+    public decimal Abr_Per_Ah { get; set; }
+    public decimal Mai_VlrRealiz { get; set; }
+    public decimal Mai_Per_Av { get; set; }
+    public decimal Mai_Per_Ah { get; set; }
+    public decimal Jun_VlrRealiz { get; set; }
+    public decimal Jun_Per_Av { get; set; }
+    public decimal Jun_Per_Ah { get; set; }
+    public decimal Jul_VlrRealiz { get; set; }
+    public decimal Jul_Per_Av { get; set; }
+    public decimal Jul_Per_Ah { get; set; }
+    public decimal Ago_VlrRealiz { get; set; }
+    public decimal Ago_Per_Av { get; set; }
+    public decimal Ago_Per_Ah { get; set; }
+    public decimal Set_VlrRealiz { get; set; }
+    public decimal Set_Per_Av { get; set; }
+    public decimal Set_Per_Ah { get; set; }
+    public decimal Out_VlrRealiz { get; set; }
+    public decimal Out_Per_Av { get; set; }
+    public decimal Out_Per_Ah { get; set; }
+    public decimal Nov_VlrRealiz { get; set; }
+    public decimal Nov_Per_Av { get; set; }
+    public decimal Nov_Per_Ah { get; set; }
+    public decimal Dez_VlrRealiz { get; set; }
+    public decimal Dez_Per_Av { get; set; }
+    public decimal Dez_Per_Ah { get; set; }
+    /// <summary>
+    /// The total has only the amount and vertical share, with no horizontal field.
+    /// </summary>
+    public decimal Total_VlrRealiz { get; set; }
+    public decimal Total_Per_Av { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace Pelrifen.Domain.Dtos;
+
+/// <summary>
+/// Financial statement header per store, type and period.
+/// </summary>
+public class DemonstrativoFinanceiroOutputDTO
+{
+    public int EmpresaId { get; set; }
+    public int LojaId { get; set; }
+    public string NumeroLoja { get; set; }
+    public int Id { get; set; }
+    public string Tipo { get; set; }
+    public DateTime Periodo { get; set; }
+    public string Observacao { get; set; }
+}

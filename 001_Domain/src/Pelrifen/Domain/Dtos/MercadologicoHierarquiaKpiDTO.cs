@@ -1,0 +1,24 @@
+using Pelrifen.Domain.Utils;
+
+namespace Pelrifen.Domain.Dtos
+{
+    /// <summary>
+    /// Hierarchy row extended with loss, breakage and consumption KPI targets.
+    /// </summary>
+    public class MercadologicoHierarquiaKpiDTO
+    {
+        public int EmpresaId { get; set; }
+        public int Id { get; set; }
+        public int Mercadologico1 { get; set; }
+        public int Mercadologico2 { get; set; }
+        public int Mercadologico3 { get; set; }
+        public int Mercadologico4 { get; set; }
+        public int Mercadologico5 { get; set; }
+        public string MercadologicoId { get; set; }
+        public string Descricao { get; set; }
+        public int Nivel { get; set; }
+        public decimal PerdaKpi { get; set; }
+        public decimal QuebraKpi { get; set; }
+        public decimal ConsumoKpi { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using Pelrifen.Sync.Master.DTOs;
+
+namespace Pelrifen.Sync.Master.Interfaces.Repositories
+{
+    public interface ITipoEntradaRepository
+    {
+        Task<List<TipoEntradaOutputDTO>> Buscar();
+
+        /// <summary>
+        /// Returns a list even for a single id, so callers must handle empty or several rows.
+        /// </summary>
+        Task<List<TipoEntradaOutputDTO>> BuscarPor(int id);
+    }
+}

@@ -1,0 +1,12 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Sync.AppServices.Interfaces;
+
+/// <summary>
+/// Looks up a company key record by its key string.
+/// </summary>
+public interface IEmpresaKeyAppService
+{
+    Task<ApiResponseDTO<EmpresaKey>> Get(string chave);
+}

@@ -1,0 +1,17 @@
+global using System.Net.Http;
+global using System.Net.Http.Json;
+global using Microsoft.AspNetCore.Authorization;
+global using Microsoft.AspNetCore.Components.Authorization;
+global using Microsoft.AspNetCore.Components.Forms;
+global using Microsoft.AspNetCore.Components.Routing;
+global using Microsoft.AspNetCore.Components.Web;
+global using static Microsoft.AspNetCore.Components.Web.RenderMode;
+global using Microsoft.AspNetCore.Components.WebAssembly.Http;
+global using Microsoft.JSInterop;
+global using Syncfusion.Blazor;
+global using Syncfusion.Blazor.Charts;
+global using Syncfusion.Blazor.Buttons;
+global using Syncfusion.Blazor.CircularGauge;
+global using Syncfusion.Blazor.Grids;
+global using Pelrifen.UI.Web.Components;
+global using Pelrifen.UI.Web.Shared;

@@ -1,0 +1,13 @@
+using Domain.Dtos;
+using Domain.Entities;
+
+namespace Infrastructure.Services.ApiClient.Interface;
+/// <summary>
+/// Location lookups cascade, each level selected by its parent's id.
+/// </summary>
+public interface ILocalidadeApiService
+{ 
+	Task<ApiResponseDTO<ICollection<Pais>>> GetPaisesAsync();
+	Task<ApiResponseDTO<ICollection<Estado>>> GetEstadosAsync(int paisId);
+	Task<ApiResponseDTO<ICollection<Municipio>>> GetMunicipiosAsync(int estadoId);
+}
