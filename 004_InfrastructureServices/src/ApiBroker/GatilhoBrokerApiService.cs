@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using System.Net.Http.Headers;
 using System.Text.Json;
 

@@ -1,11 +1,11 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Utils;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Utils;
 using Infrastructure.Services.ApiClient.Interface;
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
-using Domain.Filters;
+using Pelrifen.Domain.Filters;
 
 namespace Infrastructure.Services.ApiClient
 {

@@ -1,6 +1,6 @@
-using Domain.Dtos;
-using Domain.Filters;
-using Domain.Utils;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Filters;
+using Pelrifen.Domain.Utils;
 using Infrastructure.Services.ApiClient.Interface;
 using System;
 using System.Collections.Generic;

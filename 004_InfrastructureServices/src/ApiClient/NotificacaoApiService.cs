@@ -1,5 +1,5 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 using Infrastructure.Services.ApiClient.Interface;
 using System.Net;
 using System.Text.Json;

@@ -1,7 +1,7 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Filters;
-using Domain.Utils;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Filters;
+using Pelrifen.Domain.Utils;
 using Infrastructure.Services.ApiClient.Interface;
 using System.Net.Http.Json;
 using System.Text.Json;

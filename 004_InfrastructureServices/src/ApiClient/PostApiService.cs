@@ -1,6 +1,6 @@
 using System.Net.Http.Json;
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 using Infrastructure.Services.ApiClient.Interface;
 
 namespace Infrastructure.Services.ApiClient;

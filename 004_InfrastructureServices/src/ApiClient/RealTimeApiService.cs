@@ -1,8 +1,8 @@
 using System.Net;
 using System.Text.Json;
-using Domain.Dtos;
-using Domain.Filters;
-using Domain.Utils;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Filters;
+using Pelrifen.Domain.Utils;
 using Infrastructure.Services.ApiClient.Interface;
 
 namespace Infrastructure.Services.ApiClient;

@@ -1,6 +1,6 @@
 using System.Net;
 using System.Text.Json;
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using Infrastructure.Services.ApiClient.Interface;
 
 namespace Infrastructure.Services.ApiClient;

@@ -1,7 +1,7 @@
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
 using Azure.Storage.Blobs.Specialized;
-using Domain.Dtos.Services;
+using Pelrifen.Domain.Dtos.Services;
 
 namespace Infrastructure.Services.AzureStorage;
 

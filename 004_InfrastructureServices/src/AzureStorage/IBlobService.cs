@@ -1,4 +1,4 @@
-using Domain.Dtos.Services;
+using Pelrifen.Domain.Dtos.Services;
 
 namespace Infrastructure.Services.AzureStorage
 {

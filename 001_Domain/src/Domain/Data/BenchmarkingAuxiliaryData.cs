@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Fixed lookup lists for grid filters. Id is the stored code, Descricao the label and Image the

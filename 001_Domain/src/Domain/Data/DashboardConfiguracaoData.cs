@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Default indicator setup. EmpresaId and LojaId are 0, and Id orders the positions.

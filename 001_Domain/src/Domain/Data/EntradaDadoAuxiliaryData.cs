@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 public class EntradaDadoAuxiliaryData
 {

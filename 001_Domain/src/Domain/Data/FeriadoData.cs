@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// One type serves two roles. It is the shape of a single holiday entry with its date, the day

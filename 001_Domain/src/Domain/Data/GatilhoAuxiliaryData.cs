@@ -1,4 +1,4 @@
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Lookup lists for trigger screens. Ids are short codes that get compared as strings, and each

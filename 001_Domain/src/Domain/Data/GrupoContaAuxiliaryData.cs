@@ -1,4 +1,4 @@
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 public class GrupoContaAuxiliaryData
 {

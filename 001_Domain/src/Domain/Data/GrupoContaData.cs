@@ -1,6 +1,6 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Default chart of account groups. EmpresaId and LojaId are 0 on every row.

@@ -1,4 +1,4 @@
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Status lists for user group grids. "A,I" in StatusAll means both states and must be split on the

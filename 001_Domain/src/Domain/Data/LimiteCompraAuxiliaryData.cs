@@ -1,4 +1,4 @@
-namespace Domain.Data;
+namespace Pelrifen.Domain.Data;
 
 /// <summary>
 /// Purchase limit types. Every option is scoped by Mercadológicos, and L or C adds stores or buyers

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Fixed store lookup lists for screens. Each call builds a new list, so a caller may change

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Status list for the merchandise category screens, using the same "A"/"I" codes as the store

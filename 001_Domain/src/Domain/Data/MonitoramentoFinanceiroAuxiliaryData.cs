@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Period groupings for the financial monitoring view. Letters reuse codes from the commercial

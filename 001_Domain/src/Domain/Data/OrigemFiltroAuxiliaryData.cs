@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Uses an int Id and a Text label instead of the string Id, Descricao and Image used by the

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Data.Common;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Account-plan lookups. Several lists reuse the same letters ("A", "S", "E", "I") with

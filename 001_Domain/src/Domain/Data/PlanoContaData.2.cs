@@ -1,8 +1,8 @@
 #nullable disable
-using Domain.Entities;
-using Domain.Enums;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     public partial class PlanoContaData
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     public partial class PlanoContaData
     {

@@ -1,8 +1,8 @@
 #nullable disable
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Default settings that apply to every company and store, since EmpresaId and LojaId are 0.

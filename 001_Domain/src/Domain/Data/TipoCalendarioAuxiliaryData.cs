@@ -1,7 +1,7 @@
 #nullable disable
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Calendar types: 1 is a single day, 2 is a day of the week.

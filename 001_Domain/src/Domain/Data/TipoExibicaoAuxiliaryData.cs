@@ -1,7 +1,7 @@
 #nullable disable
 using System.Collections.Generic;
 
-namespace Domain.Data
+namespace Pelrifen.Domain.Data
 {
     /// <summary>
     /// Display levels: 0 is the product, 1 to 5 are the mercadológico levels.

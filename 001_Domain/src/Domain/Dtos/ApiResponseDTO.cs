@@ -1,6 +1,6 @@
 using System.Net;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Envelope for API results; Value keeps its default when IsSuccess is false.

@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Financial entry line, dated by due date; the fields Valor* stay separate and nothing here

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Lojas and Periodo are already-formatted strings, not ids or dates.

@@ -1,6 +1,6 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// GrupoIds is recomputed from GrupoId on every read; GrupoId is passed with the null-forgiving

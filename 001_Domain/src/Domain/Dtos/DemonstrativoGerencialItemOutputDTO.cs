@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// One management statement line: realized value, vertical and KPI percentages, the KPI value and a

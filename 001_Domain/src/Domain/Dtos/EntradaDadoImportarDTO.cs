@@ -1,7 +1,6 @@
-using Domain.Enums;
-using Domain.Validators;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Import request covering the listed stores for a single month.

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Import batch summary; Registro and Ocorrencia are counts, and DataSync stays null until the

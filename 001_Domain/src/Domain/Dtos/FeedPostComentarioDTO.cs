@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// UsuarioFotoId is a string here, while Usuario.FotoId is a Guid?.

@@ -1,8 +1,8 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System;
 using System.Collections.Generic;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Text fields start as null despite their non-nullable types. QuantidadeComentario is stored on

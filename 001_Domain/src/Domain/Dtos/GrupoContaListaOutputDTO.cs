@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Shorter list view of an account group, without store, order or calculation fields.

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// LojaId, Ordem and OrdemFinanceiro can be null, so an absent value stays distinct from zero.

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// One progress message. All text fields are null until set.

@@ -1,6 +1,6 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// The label properties are read-only and recomputed from the matching value on every read. Setting

@@ -1,6 +1,6 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Same indicators as IndicadorLojaDTO but with no label properties. QuantidadeMediaCupom is

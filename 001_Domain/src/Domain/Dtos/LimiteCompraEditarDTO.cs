@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Balances and limits are computed from their parts on every read. Example: SaldoCompraMesAnterior

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Unlike LimiteCompraEditarDTO, ValorLimiteIdeal here already includes the adjustment. Example:

@@ -1,7 +1,7 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Same email rules as LoginDTO. DeviceCode here is the EDeviceType enum, not an int.

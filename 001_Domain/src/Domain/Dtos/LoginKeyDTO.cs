@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class LoginKeyDTO
 {

@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Mercadologico1 to Mercadologico5 are int here, so an absent level reads as 0, unlike the

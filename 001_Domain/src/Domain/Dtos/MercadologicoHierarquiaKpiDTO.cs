@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Hierarchy row plus three targets. The casing "Kpi" differs from "KPI" in MercadologicoKpiDTO,

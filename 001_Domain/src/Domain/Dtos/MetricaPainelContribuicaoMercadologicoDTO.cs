@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class MetricaPainelContribuicaoMercadologicoDTO
 {

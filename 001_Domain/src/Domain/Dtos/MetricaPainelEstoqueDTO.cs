@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Stock variation, losses, breakage and consumption against their indicators, with messages.

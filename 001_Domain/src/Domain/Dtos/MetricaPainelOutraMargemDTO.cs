@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Gross and net margins, sell-out included, realized against indicators. It builds no messages;

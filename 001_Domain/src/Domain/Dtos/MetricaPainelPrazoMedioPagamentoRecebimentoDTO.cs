@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Average term in days for one chart bar.

@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Result card of the panel: plain figures filled elsewhere, plus an advice text rebuilt from
@@ -19,13 +19,20 @@ namespace Domain.Dtos
 
         public decimal ValorQuebra { get; set; }
 
-        public decimal ValorReserva { get; set; }
+        /// <summary>
+        /// MargemReserva is a percentage, e.g. 10000 contribution at 5 gives 500.
+        /// </summary>
+        public decimal ValorReserva => ValorContribuicao * (decimal)MargemReserva / 100;
 
         public decimal SaldoDespesas { get; set; } // pagamentos realizados
 
         public decimal TotalExcessoCompras { get; set; }
 
-        public decimal Resultado { get; set; }
+        /// <summary>
+        /// Reserve plus expense balance plus purchase excess, minus losses and breakage, e.g.
+        /// 500+200+0-(300+100) gives 300.
+        /// </summary>
+        public decimal Resultado => ValorReserva + SaldoDespesas + TotalExcessoCompras - (ValorPerda + ValorQuebra);
 
         public MetricaAnaliseDadoDTO AnaliseResultadoMetrica { get => GetAnalisarResultado(); }
         /// <summary>

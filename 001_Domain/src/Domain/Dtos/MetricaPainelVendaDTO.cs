@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Sales card of the panel. Each Analise* property builds a fresh object on every read, so its

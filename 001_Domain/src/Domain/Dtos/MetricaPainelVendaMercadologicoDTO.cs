@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// One row per merchandise group, budgeted against realised net sales.

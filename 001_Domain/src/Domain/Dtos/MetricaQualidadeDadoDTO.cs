@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// One data-quality finding for a store and routine, with the value found and the advised

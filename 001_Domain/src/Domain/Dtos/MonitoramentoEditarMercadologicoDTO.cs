@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Request to add or remove a merchandise group at a given level on a monitoring item.

@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// One day of the financial monitoring for a store, with receipts by payment form and payments

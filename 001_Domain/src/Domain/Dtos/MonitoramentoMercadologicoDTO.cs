@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Budget line of a merchandise group inside a monitoring item; Editado marks rows the user

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Notification shown to a user, with read state and sender avatar.

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Account with its data entry kind and layout.

@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Enums;
-using Domain.Validations;
+using Pelrifen.Domain.Enums;
+using Pelrifen.Domain.Validations;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Account row whose KPI is edited in a list; the value is checked by CustomValidationKpi.

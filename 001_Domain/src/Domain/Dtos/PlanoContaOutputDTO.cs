@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using Domain.Entities;
-using Domain.Enums;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Full account view with its KPI and parent synthetic account.

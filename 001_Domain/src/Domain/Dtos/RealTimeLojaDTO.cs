@@ -1,6 +1,6 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class RealTimeLojaDTO
 {

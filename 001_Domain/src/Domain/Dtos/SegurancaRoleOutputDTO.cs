@@ -1,6 +1,6 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class SegurancaRoleOutputDTO
 {

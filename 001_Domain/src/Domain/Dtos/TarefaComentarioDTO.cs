@@ -1,6 +1,6 @@
 using System;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class TarefaComentarioDTO
 {

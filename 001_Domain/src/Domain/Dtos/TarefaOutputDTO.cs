@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Domain.Data;
-using Domain.Entities;
+using Pelrifen.Domain.Data;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class TarefaOutputDTO
 {

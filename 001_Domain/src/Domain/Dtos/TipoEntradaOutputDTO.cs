@@ -1,4 +1,4 @@
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// Same shape as TipoSaidaOutputDTO. Status and Tipo are free strings.

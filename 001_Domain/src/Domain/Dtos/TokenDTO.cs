@@ -1,7 +1,7 @@
 using System;
 using System.Text.Json.Serialization;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class TokenDTO
 {

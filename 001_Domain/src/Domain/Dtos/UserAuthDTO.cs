@@ -1,7 +1,7 @@
 using System.Text.Json.Serialization;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class UserAuthDTO
 {

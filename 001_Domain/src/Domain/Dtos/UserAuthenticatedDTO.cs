@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 /// <summary>
 /// A record, so instances with equal property values compare equal, even though every property

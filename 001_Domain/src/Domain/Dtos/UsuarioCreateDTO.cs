@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Domain.Dtos;
+namespace Pelrifen.Domain.Dtos;
 
 public class UsuarioCreateDTO
 {

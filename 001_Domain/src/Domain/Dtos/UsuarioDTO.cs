@@ -1,9 +1,9 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     public class UsuarioDTO
     {

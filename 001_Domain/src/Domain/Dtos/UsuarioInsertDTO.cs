@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     public class UsuarioInsertDTO
     {

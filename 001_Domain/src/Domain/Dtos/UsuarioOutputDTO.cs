@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     public class UsuarioOutputDTO
     {

@@ -1,7 +1,7 @@
-using Domain.Entities;
-using Domain.Enums;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     public class UsuarioTokenDTO
     {

@@ -1,4 +1,4 @@
-namespace Domain.Dtos
+namespace Pelrifen.Domain.Dtos
 {
     /// <summary>
     /// Valor is decimal, so money amounts add up without float rounding.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     public class Benchmarking
     {

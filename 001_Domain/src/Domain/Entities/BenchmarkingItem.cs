@@ -1,4 +1,4 @@
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// One range row of a Benchmarking, told apart by BenchmarkingId plus Item.

@@ -1,4 +1,4 @@
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Links a Consultoria to an Empresa and store. LojaId is not nullable here, unlike in some

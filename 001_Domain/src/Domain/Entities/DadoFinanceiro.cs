@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// One financial entry line, told apart by EmpresaId, LojaId, EntradaDadoId and Item.
@@ -48,20 +48,62 @@ namespace Domain.Entities
         [Required(ErrorMessage = "Informe a {0}.")]
         public DateTime DataVencimento { get; set; }
 
+        private decimal valorParcela;
         /// <summary>
         /// Range is given in int bounds. Parts of the decimal range outside them fail validation.
         /// </summary>
         [Display(Name = "Valor Parcela")]
         [Range(int.MinValue, int.MaxValue, ErrorMessage = "Informe o Valor da Parcela.")]
-        public decimal ValorParcela { get; set; }
-        public decimal ValorAbatimento { get; set; }
-        public decimal ValorDeducao { get; set; }
-        public decimal ValorAcrescimo { get; set; }
+        public decimal ValorParcela
+        {
+            get => valorParcela;
+            // This check uses the adjustment values already set, so those should be assigned after
+            // ValorParcela.
+            set => valorParcela = value == 0 || value == (ValorAbatimento + ValorDeducao - ValorAcrescimo) ? ZerarValorParcela() : value;
+        }
+
+        private decimal valorAbatimento;
+        [Display(Name = "Valor Abatimento")]
+        public decimal ValorAbatimento
+        {
+            get => valorAbatimento;
+            set => valorAbatimento = value + ValorDeducao > ValorParcela + ValorAcrescimo ? 0 : value;
+        }
+
+        private decimal valorDeducao;
+        [Display(Name = "Valor Dedução")]
+        public decimal ValorDeducao
+        {
+            get => valorDeducao;
+            set => valorDeducao = value + ValorAbatimento > ValorParcela + ValorAcrescimo ? 0 : value;
+        }
+
+        private decimal valorAcrescimo;
+        [Display(Name = "Valor Acrescimo")]
+        public decimal ValorAcrescimo
+        {
+            get => valorAcrescimo;
+            set => valorAcrescimo = value;
+        }
+
+        private decimal valorLiquido;
+        [Display(Name = "Valor Líquido")]
+        public decimal ValorLiquido
+        {
+            get => ValorParcela + ValorAcrescimo - (ValorAbatimento + ValorDeducao);
+            set => valorLiquido = value;
+        }
+
         /// <summary>
-        /// Net value is stored, not computed here. Callers keep it in step with the other value
-        /// fields.
+        /// Clears the adjustments and returns 0 for ValorParcela to store.
         /// </summary>
-        public decimal ValorLiquido { get; set; }
+        private decimal ZerarValorParcela()
+        {
+            ValorAbatimento = 0;
+            ValorDeducao = 0;
+            ValorAcrescimo = 0;
+            return 0;
+        }
 
 
         [Display(Name = "Observação")]

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Management entry line with the same key and defaults as DadoFinanceiro. It has no
@@ -51,15 +51,48 @@ namespace Domain.Entities
         [Required(ErrorMessage = "Informe a {0}.")]
         public DateTime DataEmissao { get; set; }
 
+        private decimal valorParcela;
         /// <summary>
         /// Accepts only values within the int range, even though the type is decimal.
         /// </summary>
         [Display(Name = "Valor Parcela")]
         [Range(int.MinValue, int.MaxValue, ErrorMessage = "Informe o Valor da Parcela.")]
-        public decimal ValorParcela { get; set; }
-        public decimal ValorAbatimento { get; set; }
-        public decimal ValorAcrescimo { get; set; }
-        public decimal ValorLiquido { get; set; }
+        public decimal ValorParcela
+        {
+            get => valorParcela;
+            set => valorParcela = value == 0 || value == (ValorAbatimento - ValorAcrescimo) ? ZerarValorParcela() : value;
+        }
+
+        private decimal valorAbatimento;
+        [Display(Name = "Valor Abatimento")]
+        public decimal ValorAbatimento
+        {
+            get => valorAbatimento;
+            set => valorAbatimento = value > ValorParcela + ValorAbatimento ? 0 : value;
+        }
+
+        private decimal valorAcrescimo;
+        [Display(Name = "Valor Acrescimo")]
+        public decimal ValorAcrescimo
+        {
+            get => valorAcrescimo;
+            set => valorAcrescimo = value > ValorParcela + ValorAcrescimo ? 0 : value;
+        }
+
+        private decimal valorLiquido;
+        [Display(Name = "Valor Líquido")]
+        public decimal ValorLiquido
+        {
+            get => ValorParcela + ValorAcrescimo - ValorAbatimento;
+            set => valorLiquido = value;
+        }
+
+        private decimal ZerarValorParcela()
+        {
+            ValorAbatimento = 0;
+            ValorAcrescimo = 0;
+            return 0;
+        }
 
 
         /// <summary>

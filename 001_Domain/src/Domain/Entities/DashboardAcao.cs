@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Action plan for a company and store, with its checklist items in DashboardAcaoItens.

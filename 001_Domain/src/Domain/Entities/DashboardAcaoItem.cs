@@ -1,4 +1,4 @@
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Checklist line of a DashboardAcao. The key includes EmpresaId, LojaId and DashboardAcaoId.

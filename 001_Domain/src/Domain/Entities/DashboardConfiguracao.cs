@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Dashboard setting per company. LojaId defaults to 0 and not null.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Financial statement header for a company, store and period. Detalhes lists the source

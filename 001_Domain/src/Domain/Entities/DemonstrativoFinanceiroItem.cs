@@ -1,4 +1,4 @@
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// One line of a financial statement. Grupo and SubGrupo order the lines, and either

@@ -1,4 +1,4 @@
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// Management statement line. It adds KPI target fields to the financial line.

@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// State within a country, referenced by companies, consultancies, benchmarks and municipalities.

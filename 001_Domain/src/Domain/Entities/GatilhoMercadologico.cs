@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Join between a trigger and a product category of a company.

@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Budget metrics for a store and period: average payment and receipt terms, and mean loss,

@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Daily receipt count and average ticket for a store under a budget.

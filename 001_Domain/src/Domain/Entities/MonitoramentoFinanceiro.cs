@@ -1,6 +1,6 @@
 using System;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     /// <summary>
     /// One row per day of a budget's cash-flow monitoring, pairing average (forecast) receipts and

@@ -1,6 +1,6 @@
 using System;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class OrcamentoItem
 {

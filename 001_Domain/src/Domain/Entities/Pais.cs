@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class Pais
 {

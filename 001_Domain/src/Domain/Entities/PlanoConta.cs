@@ -1,7 +1,7 @@
-using Domain.Validations;
+using Pelrifen.Domain.Validations;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class PlanoConta
 {

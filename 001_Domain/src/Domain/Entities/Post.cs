@@ -1,7 +1,7 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities
+namespace Pelrifen.Domain.Entities
 {
     public partial class Post
     {

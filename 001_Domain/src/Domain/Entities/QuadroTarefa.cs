@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class QuadroTarefa
 {

@@ -1,7 +1,7 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class TimeLog
 {

@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 public partial class TimeLogHub
 {

@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Persisted user entity; the DataAnnotations attributes drive model validation, and navigation
@@ -46,6 +46,9 @@ public class Usuario
     [Display(Name = "Celular")]
     [StringLength(11, ErrorMessage = "O {0} deve ter no mínimo {2} caracteres.", MinimumLength = 0)]
     public string? Celular { get; set; }
+
+    public byte[] Foto { get; set; }
+    public string FotoType { get; set; }
     
     /// <summary>
     /// The length rule of 6 to 32 characters applies to the value as it arrives for validation.
@@ -87,6 +90,8 @@ public class Usuario
     /// Local time is used here, while LastUpdate below uses UTC, so the two are not directly
     /// comparable.
     /// </summary>
+    public bool AlterarConfiguracao { get; set; }
+
     public DateTime DataAtivo { get; set; } = DateTime.Now;
 
     public int? EmpresaId { get; set; }

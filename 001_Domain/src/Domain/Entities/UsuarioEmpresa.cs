@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Join entity linking a user to a company and store; LojaId is a non-nullable int, unlike the

@@ -1,4 +1,4 @@
-namespace Domain.Entities;
+namespace Pelrifen.Domain.Entities;
 
 /// <summary>
 /// Join entity linking a user to a Mercadologico within a company.

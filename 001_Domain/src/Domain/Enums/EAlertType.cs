@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Values count from 0 in the order declared, so reordering changes stored or compared numbers.

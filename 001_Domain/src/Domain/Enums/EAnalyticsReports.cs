@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Implicit values from 0; add new reports at the end to keep the numbers.

@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// A single report, with value 0.

@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Values are explicit, so members can be reordered without changing their numbers; 0 means the

@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Values follow the order declared, starting at 0 with Logoff, then Login; insert new members

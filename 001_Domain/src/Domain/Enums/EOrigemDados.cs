@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Explicit values from 0 for Excel to 19; keep them fixed, since the numbers identify where

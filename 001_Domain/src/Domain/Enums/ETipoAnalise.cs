@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Analise takes 2, following Alerta = 1.

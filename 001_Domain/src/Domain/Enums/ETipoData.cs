@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Date bases: Emissao is 0, Vencimento 1, Pagamento 2.

@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Explicit values from 0 to 16; the margin indicators 13 to 16 pair with the margin display

@@ -1,4 +1,4 @@
-namespace Domain.Enums
+namespace Pelrifen.Domain.Enums
 {
     /// <summary>
     /// Starts at 1, and each later member adds 1, so Resultado is 22; inserting a member shifts

@@ -1,4 +1,4 @@
-namespace Domain.Enums;
+namespace Pelrifen.Domain.Enums;
 
 public enum ETipoRecebimento
 {

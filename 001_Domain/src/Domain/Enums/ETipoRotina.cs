@@ -1,4 +1,4 @@
-namespace Domain.Enums;
+namespace Pelrifen.Domain.Enums;
 
 /// <summary>
 /// Numbering starts at 1, so a default zero matches no routine.

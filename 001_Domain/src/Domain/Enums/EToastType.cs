@@ -1,4 +1,4 @@
-namespace Domain.Enums;
+namespace Pelrifen.Domain.Enums;
 
 /// <summary>
 /// No explicit values, so reordering members changes their stored numbers.

@@ -1,4 +1,4 @@
-namespace Domain.Enums;
+namespace Pelrifen.Domain.Enums;
 
 /// <summary>
 /// Numbering starts at 1, so zero means no profile is set.

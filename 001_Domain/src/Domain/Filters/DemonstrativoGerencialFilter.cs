@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Management statement filter; Tipo selects the statement variant.

@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Horizontal statement filter over stores and a period.

@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Purchase-limit filter; Tipo defaults to "M" and both dates default to today.

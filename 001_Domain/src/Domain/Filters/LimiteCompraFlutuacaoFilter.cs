@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Defaults cover the month so far up to yesterday; MaxDay caps selectable dates.

@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Metric filter by store, financial period and date range.

@@ -1,4 +1,4 @@
-namespace Domain.Filters
+namespace Pelrifen.Domain.Filters
 {
     /// <summary>
     /// Parameters for hub jobs: which data to compute, delete, import or sync, for which stores,

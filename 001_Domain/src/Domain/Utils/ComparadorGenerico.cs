@@ -1,4 +1,4 @@
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
     /// <summary>
     /// Lets LINQ calls such as Distinct or GroupBy take equality and hashing as lambdas; the two

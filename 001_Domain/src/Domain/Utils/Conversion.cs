@@ -1,16 +1,16 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.Net;
 
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
-    public class Conversion
+    public static class Conversion
     {
         #region Kilo Format
         /// <summary>
         /// Abbreviates amounts for display, e.g. 12345 becomes "12.3K", 250000 "250K", 15000000
         /// "15M"; formatting follows the current culture.
         /// </summary>
-        public static string KiloFormat(decimal num)
+        public static string KiloFormat(this decimal num)
         {
             if (num >= 100000000) { return (num / 1000000).ToString("#,0M"); }
             if (num >= 10000000) { return (num / 1000000).ToString("0.#") + "M"; }
@@ -52,7 +52,7 @@ namespace Domain.Utils
         /// <summary>
         /// Parses a comma-separated list and keeps only positive values; non-numeric entries throw.
         /// </summary>
-        public static List<int> StringToListInt(string valor)
+        public static List<int> StringToListInt(this string valor)
         {
             try
             {
@@ -88,7 +88,7 @@ namespace Domain.Utils
         /// <summary>
         /// Semicolon variant; every entry, including zero and negatives, is kept.
         /// </summary>
-        public static List<int> StringToListIntPv(string valor)
+        public static List<int> StringToListIntPv(this string valor)
         {
             try
             {
@@ -114,7 +114,7 @@ namespace Domain.Utils
         #endregion
 
         #region List<string> = StringToListString - Converter String para List<string>
-        public static List<string> StringToListString(string valor)
+        public static List<string> StringToListString(this string valor)
         {
             try
             {
@@ -162,7 +162,7 @@ namespace Domain.Utils
         /// <summary>
         /// Returns null, not an empty array, for null or empty input.
         /// </summary>
-        public static string[]? StringToArrayString(string valor)
+        public static string[]? StringToArrayString(this string valor)
         {
             try
             {
@@ -181,7 +181,7 @@ namespace Domain.Utils
         #endregion
 
         #region Array = StringToArrayInt - Converter String para Array
-        public static int[]? StringToArrayInt(string valor)
+        public static int[]? StringToArrayInt(this string valor)
         {
             try
             {
@@ -307,7 +307,7 @@ namespace Domain.Utils
         #endregion
 
         #region string = CodeInTitle - Converter HttpStatusCode para String Título
-        public static string CodeInTitle(HttpStatusCode httpStatusCode)
+        public static string CodeInTitle(this HttpStatusCode httpStatusCode)
         {
             switch (httpStatusCode)
             {
@@ -333,33 +333,33 @@ namespace Domain.Utils
         }
         #endregion
 
-        #region EToastType = CodeInToastLevel - Converter HttpStatusCode para EToastType
+        #region EToastLevel = CodeInToastLevel - Converter HttpStatusCode para EToastLevel
         /// <summary>
         /// Unmapped status codes fall back to an informational toast, matching the "Informação"
         /// title above.
         /// </summary>
-        public static EToastType CodeInToastLevel(HttpStatusCode httpStatusCode)
+        public static EToastLevel CodeInToastLevel(this HttpStatusCode httpStatusCode)
         {
             switch (httpStatusCode)
             {
                 case HttpStatusCode.OK:
-                    return EToastType.Success;
+                    return EToastLevel.Success;
                 case HttpStatusCode.NoContent:
-                    return EToastType.Info;
+                    return EToastLevel.Info;
                 case HttpStatusCode.BadRequest:
-                    return EToastType.Error;
+                    return EToastLevel.Error;
                 case HttpStatusCode.Unauthorized:
-                    return EToastType.Warning;
+                    return EToastLevel.Warning;
                 case HttpStatusCode.Forbidden:
-                    return EToastType.Warning;
+                    return EToastLevel.Warning;
                 case HttpStatusCode.NotFound:
-                    return EToastType.Warning;
+                    return EToastLevel.Warning;
                 case HttpStatusCode.InternalServerError:
-                    return EToastType.Error;
+                    return EToastLevel.Error;
                 case HttpStatusCode.ServiceUnavailable:
-                    return EToastType.Error;
+                    return EToastLevel.Error;
                 default:
-                    return EToastType.Info;
+                    return EToastLevel.Info;
             }
         }
         #endregion

@@ -1,13 +1,13 @@
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
-    public class Dates
+    public static class Dates
     {
         #region Tuple<DateTime, DateTime> = RangeDate - Data Inicial e Final no Mês
         /// <summary>
         /// The end is 23:59:00, so anything in the last minute of the month falls outside the
         /// range.
         /// </summary>
-        public static Tuple<DateTime, DateTime> RangeDate(DateTime data)
+        public static Tuple<DateTime, DateTime> RangeDate(this DateTime data)
         {
             DateTime dateStart = new DateTime(data.Year, data.Month, 1);
             DateTime dateEnd = new DateTime(data.Year, data.Month, DateTime.DaysInMonth(data.Year, data.Month), 23, 59, 0);

@@ -2,7 +2,7 @@ using System.Net.Mail;
 using System.Net;
 using System.Text;
 
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
     public class Email
     {

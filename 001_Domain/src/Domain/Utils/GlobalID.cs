@@ -1,4 +1,4 @@
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
     public static class GlobalID
     {

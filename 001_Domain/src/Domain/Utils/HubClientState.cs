@@ -1,4 +1,4 @@
-namespace Domain.Utils
+namespace Pelrifen.Domain.Utils
 {
     /// <summary>
     /// Shared connection state for the UI; every state change raises OnChange so subscribers

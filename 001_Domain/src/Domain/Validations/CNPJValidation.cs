@@ -1,4 +1,4 @@
-namespace Domain.Validations
+namespace Pelrifen.Domain.Validations
 {
     public static class CNPJValidation
     {

@@ -1,8 +1,8 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 using System.ComponentModel.DataAnnotations;
 
-namespace Domain.Validations
+namespace Pelrifen.Domain.Validations
 {
     /// <summary>
     /// Enforces the sign of a KPI value from the flow of its owning account: entries ("E") must not

@@ -1,6 +1,6 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Filters;
 
 namespace Infrastructure.Services.ApiClient.Interface;
 

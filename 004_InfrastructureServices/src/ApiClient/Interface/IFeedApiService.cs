@@ -1,5 +1,5 @@
-using Domain.Entities;
-using Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Dtos;
 
 namespace Infrastructure.Services.ApiClient.Interface;
 /// <summary>

@@ -1,5 +1,5 @@
-using Domain.Dtos;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Filters;
 
 namespace Infrastructure.Services.ApiClient.Interface;
 /// <summary>

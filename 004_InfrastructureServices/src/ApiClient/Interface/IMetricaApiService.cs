@@ -1,6 +1,6 @@
-using Domain.Dtos;
-using Domain.Filters;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Filters;
+using Pelrifen.Domain.Entities;
 
 namespace Infrastructure.Services.ApiClient.Interface;
 /// <summary>

@@ -1,5 +1,5 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 
 namespace Infrastructure.Services.ApiClient.Interface;
 public interface IPostComentarioApiService

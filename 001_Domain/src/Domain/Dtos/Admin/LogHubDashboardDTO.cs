@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Admin;
+namespace Pelrifen.Domain.Dtos.Admin;
 
 /// <summary>
 /// Counts of online against total for each connection kind. Only sync and users carry a total.

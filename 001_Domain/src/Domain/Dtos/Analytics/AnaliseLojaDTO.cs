@@ -1,6 +1,6 @@
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Compares one store's figures between the current period and an earlier one; every derived value

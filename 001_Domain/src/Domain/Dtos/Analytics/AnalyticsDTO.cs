@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Holds the outcome of one report query, with its timing and a serialized payload.

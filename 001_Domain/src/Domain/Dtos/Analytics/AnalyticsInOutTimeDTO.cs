@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Time fields for a run; the text fields start as "00:00" so they never display null.

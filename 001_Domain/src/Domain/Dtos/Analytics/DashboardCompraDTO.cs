@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Purchase dashboard totals; net purchases are entries minus exits.

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Stock-loss dashboard: a store ranking, reason lists per loss type, and item rows, all starting

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// Supplier dashboard totals; delivery shares are divided by order count, other shares by net

@@ -1,8 +1,8 @@
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace Domain.Dtos.Analytics
+namespace Pelrifen.Domain.Dtos.Analytics
 {
     public class DashboardLojaDTO
     {

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace Domain.Dtos.Analytics
+namespace Pelrifen.Domain.Dtos.Analytics
 {
     /// <summary>
     /// Dashboard totals are computed on every read from AnaliseLoja, so each getter re-sums the

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace Domain.Dtos.Analytics
+namespace Pelrifen.Domain.Dtos.Analytics
 {
     /// <summary>
     /// Counts are held as strings already formatted for display, defaulting to "0".

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics
+namespace Pelrifen.Domain.Dtos.Analytics
 {
     /// <summary>
     /// Purchase value per supplier, used for the top suppliers list.

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 public class ListaEstoquePerdaItemDTO
 {

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// The five Mercadologico fields hold ids for each level of the product hierarchy, not names.

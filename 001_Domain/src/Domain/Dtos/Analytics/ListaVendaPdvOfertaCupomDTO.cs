@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Analytics;
+namespace Pelrifen.Domain.Dtos.Analytics;
 
 /// <summary>
 /// MaisVendido is an int rank or count, not a flag, unlike Oferta.

@@ -1,6 +1,6 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Dtos.Controller;
+namespace Pelrifen.Domain.Dtos.Controller;
 
 public class ControllerDTO
 {

@@ -1,7 +1,7 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using System.Collections.ObjectModel;
 
-namespace Domain.Dtos.Controller;
+namespace Pelrifen.Domain.Dtos.Controller;
 
 public class FluxoFinanceiroDTO
 {

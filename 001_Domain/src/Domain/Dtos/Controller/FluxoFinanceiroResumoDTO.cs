@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Controller;
+namespace Pelrifen.Domain.Dtos.Controller;
 
 /// <summary>
 /// Per-day summary row; SaldoDia and SaldoAcumulado are stored values, not derived from the totals

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Controller;
+namespace Pelrifen.Domain.Dtos.Controller;
 
 /// <summary>
 /// One balance per store bank account, identified by Banco, Agencia and Conta.

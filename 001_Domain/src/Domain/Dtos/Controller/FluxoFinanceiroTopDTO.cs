@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Controller;
+namespace Pelrifen.Domain.Dtos.Controller;
 
 public class FluxoFinanceiroTopDTO
 {

@@ -1,4 +1,4 @@
-namespace Domain.Dtos.Services;
+namespace Pelrifen.Domain.Dtos.Services;
 /// <summary>
 /// The record does not dispose Stream; the consumer must dispose it.
 /// </summary>

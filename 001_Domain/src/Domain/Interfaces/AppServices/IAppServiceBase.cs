@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// Only Dispose is shared; the type parameter ties each service to its entity without adding

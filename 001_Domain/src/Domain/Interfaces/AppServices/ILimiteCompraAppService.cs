@@ -1,7 +1,7 @@
-using Domain.Dtos;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Filters;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 public interface ILimiteCompraAppService
 {

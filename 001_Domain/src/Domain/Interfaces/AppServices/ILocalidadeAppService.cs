@@ -1,6 +1,6 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// Extends the base for three entities, so one service covers country, state and municipality.

@@ -1,8 +1,8 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Filters;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// Application-service contract for financial monitoring rows tied to a budget.

@@ -1,6 +1,6 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// Notification contract keyed by user.

@@ -1,7 +1,7 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// Tag contract for occurrences, looked up by layout.

@@ -1,8 +1,8 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Filters;
 
-namespace Domain.Interfaces.AppServices
+namespace Pelrifen.Domain.Interfaces.AppServices
 {
     /// <summary>
     /// Budget (Orcamento) contract covering the header, its items and several lookups.

@@ -1,8 +1,8 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Enums;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Interfaces.AppServices;
+namespace Pelrifen.Domain.Interfaces.AppServices;
 
 /// <summary>
 /// User contract on the base service.

@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Contract for the items of a dashboard action; every lookup is scoped by empresaId.

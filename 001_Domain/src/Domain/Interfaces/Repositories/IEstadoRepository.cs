@@ -1,6 +1,6 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Contract for states; no company scope.

@@ -1,9 +1,9 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Contract for indicators, which are dated values.

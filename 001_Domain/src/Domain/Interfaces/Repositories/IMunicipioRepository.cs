@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Municipality lookup. The entity type is written fully qualified to match IRepositoryBase.

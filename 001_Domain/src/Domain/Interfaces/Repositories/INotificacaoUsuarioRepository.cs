@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Per-user notification counter. It takes no empresaId.

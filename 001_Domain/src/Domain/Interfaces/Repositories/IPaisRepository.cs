@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Country lookup. It has no company scope.

@@ -1,7 +1,7 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Chart of accounts. Account ids are generated per company and many queries are split by

@@ -1,6 +1,6 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Reactions are unique per post, user and reaction type, which is the lookup key.

@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Base contract shared by the entity repositories. It only requires an explicit Dispose

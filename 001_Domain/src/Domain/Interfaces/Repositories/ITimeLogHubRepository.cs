@@ -1,8 +1,8 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Enums;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
 
-namespace Domain.Interfaces.Repositories
+namespace Pelrifen.Domain.Interfaces.Repositories
 {
     /// <summary>
     /// Hub connection log. Lookups use connection, personal and device keys rather than company.

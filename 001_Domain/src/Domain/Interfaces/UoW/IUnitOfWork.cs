@@ -1,4 +1,4 @@
-namespace Domain.Interfaces.UoW
+namespace Pelrifen.Domain.Interfaces.UoW
 {
     /// <summary>
     /// Unit of work for the repositories above.
