@@ -16,10 +16,10 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
     }
 
     /// <summary>
-    /// Login with credentials. A TokenDTO is returned only on exactly 200 OK; any other status,
+    /// Login with credentials. A TokenOutputDTO is returned only on exactly 200 OK; any other status,
     /// including other 2xx codes, comes back with IsSuccess false and the raw body as Message.
     /// </summary>
-    public async Task<ApiResponseDTO<TokenDTO>> PostAsync(LoginDTO loginDTO)
+    public async Task<ApiResponseDTO<TokenOutputDTO>> PostAsync(LoginDTO loginDTO)
     {
         try
         {
@@ -31,13 +31,13 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
 
                 // Case-insensitive matching lets camelCase JSON bind to the DTO's PascalCase
                 // properties.
-                TokenDTO tokenDTO = JsonSerializer.Deserialize<TokenDTO>
+                TokenOutputDTO tokenDTO = JsonSerializer.Deserialize<TokenOutputDTO>
                (await httpResponse.Content.ReadAsStringAsync(),
                new JsonSerializerOptions
                {
                    PropertyNameCaseInsensitive = true
                });
-                return new ApiResponseDTO<TokenDTO>
+                return new ApiResponseDTO<TokenOutputDTO>
                 {
                     IsSuccess = true,
                     StatusCode = httpResponse.StatusCode,
@@ -45,7 +45,7 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
                 };
             }
             var message = await httpResponse.Content.ReadAsStringAsync();
-            return new ApiResponseDTO<TokenDTO>
+            return new ApiResponseDTO<TokenOutputDTO>
             {
                 IsSuccess = false,
                 StatusCode = httpResponse.StatusCode,
@@ -104,7 +104,7 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
     /// Token refresh sends no body; both ids travel in the path, for example
     /// v5/Account/refresh/token/12/1 for empresaId 12 and deviceType 1.
     /// </summary>
-    public async Task<ApiResponseDTO<TokenDTO>> PostAsync(int empresaId,int deviceType)
+    public async Task<ApiResponseDTO<TokenOutputDTO>> PostAsync(int empresaId,int deviceType)
     {
         try
         {
@@ -113,13 +113,13 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == System.Net.HttpStatusCode.OK)
             {
 
-                TokenDTO tokenDTO = JsonSerializer.Deserialize<TokenDTO>
+                TokenOutputDTO tokenDTO = JsonSerializer.Deserialize<TokenOutputDTO>
                (await httpResponse.Content.ReadAsStringAsync(),
                new JsonSerializerOptions
                {
                    PropertyNameCaseInsensitive = true
                });
-                return new ApiResponseDTO<TokenDTO>
+                return new ApiResponseDTO<TokenOutputDTO>
                 {
                     IsSuccess = true,
                     StatusCode = httpResponse.StatusCode,
@@ -128,7 +128,7 @@ public class AccountApiService : ApiServiceBase , IAccountApiService
 
             }
             var message = await httpResponse.Content.ReadAsStringAsync();
-            return new ApiResponseDTO<TokenDTO>
+            return new ApiResponseDTO<TokenOutputDTO>
             {
                 IsSuccess = false,
                 StatusCode = httpResponse.StatusCode,

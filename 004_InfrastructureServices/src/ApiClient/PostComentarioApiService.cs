@@ -54,7 +54,7 @@ public class PostComentarioApiService(HttpClient httpClient) : ApiServiceBase(ht
                 var json = await httpResponse.Content.ReadAsStringAsync();
                 // Case-insensitive matching lets camelCase JSON fill PascalCase DTO properties; a
                 // body of "null" yields a null Value with IsSuccess still true.
-                var feedPostComentarioDTOs = JsonSerializer.Deserialize<ICollection<FeedPostComentarioDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var feedPostComentarioDTOs = JsonSerializer.Deserialize<ICollection<FeedPostComentarioDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<FeedPostComentarioDTO>>
                 {
                     IsSuccess = true,

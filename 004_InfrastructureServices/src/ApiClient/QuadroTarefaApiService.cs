@@ -46,7 +46,7 @@ public class QuadroTarefaApiService(HttpClient httpClient) : ApiServiceBase(http
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
                 // A "null" body deserialises to a null board while IsSuccess stays true.
-                var quadroTarefa = JsonSerializer.Deserialize<QuadroTarefa>(json, new() { PropertyNameCaseInsensitive = true });
+                var quadroTarefa = JsonSerializer.Deserialize<QuadroTarefa>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<QuadroTarefa>
                 {
                     IsSuccess = true,
@@ -79,7 +79,7 @@ public class QuadroTarefaApiService(HttpClient httpClient) : ApiServiceBase(http
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var quadros = JsonSerializer.Deserialize<ICollection<QuadroTarefaOutputDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var quadros = JsonSerializer.Deserialize<ICollection<QuadroTarefaOutputDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<QuadroTarefaOutputDTO>>
                 {
                     IsSuccess = true,
@@ -112,7 +112,7 @@ public class QuadroTarefaApiService(HttpClient httpClient) : ApiServiceBase(http
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var quadros = JsonSerializer.Deserialize<ICollection<QuadroTarefaMembroDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var quadros = JsonSerializer.Deserialize<ICollection<QuadroTarefaMembroDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<QuadroTarefaMembroDTO>>
                 {
                     IsSuccess = true,

@@ -26,7 +26,7 @@ public class RealTimeApiService(HttpClient httpClient) : ApiServiceBase(httpClie
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
                 // Case-insensitive binding; a "null" body gives a null Value with IsSuccess true.
-                var realTimeOutputDTO = JsonSerializer.Deserialize<ICollection<RealTimeOutputDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var realTimeOutputDTO = JsonSerializer.Deserialize<ICollection<RealTimeOutputDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<RealTimeOutputDTO>>
                 {
                     IsSuccess = true,
@@ -58,7 +58,7 @@ public class RealTimeApiService(HttpClient httpClient) : ApiServiceBase(httpClie
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var realTimeOutputDTO = JsonSerializer.Deserialize<ICollection<RealTimeOutputDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var realTimeOutputDTO = JsonSerializer.Deserialize<ICollection<RealTimeOutputDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<RealTimeOutputDTO>>
                 {
                     IsSuccess = true,

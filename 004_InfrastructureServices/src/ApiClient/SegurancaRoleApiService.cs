@@ -20,7 +20,7 @@ public class SegurancaRoleApiService(HttpClient httpClient) : ApiServiceBase(htt
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var segurancaRoleOutputDTO = JsonSerializer.Deserialize<ICollection<SegurancaRoleOutputDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var segurancaRoleOutputDTO = JsonSerializer.Deserialize<ICollection<SegurancaRoleOutputDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<SegurancaRoleOutputDTO>>
                 {
                     IsSuccess = true,

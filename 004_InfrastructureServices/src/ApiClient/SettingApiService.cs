@@ -23,7 +23,7 @@ public class SettingApiService(HttpClient httpClient) : ApiServiceBase(httpClien
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
                 // A "null" body leaves Value null while IsSuccess stays true.
-                var setting = JsonSerializer.Deserialize<Setting>(json, new() { PropertyNameCaseInsensitive = true });
+                var setting = JsonSerializer.Deserialize<Setting>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<Setting>
                 {
                     IsSuccess = true,
@@ -55,7 +55,7 @@ public class SettingApiService(HttpClient httpClient) : ApiServiceBase(httpClien
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
                 var json = await httpResponse.Content.ReadAsStringAsync();
-                var settingOutputDTO = JsonSerializer.Deserialize<ICollection<SettingOutputDTO>>(json, new() { PropertyNameCaseInsensitive = true });
+                var settingOutputDTO = JsonSerializer.Deserialize<ICollection<SettingOutputDTO>>(json, new JsonSerializerOptions() { PropertyNameCaseInsensitive = true });
                 return new ApiResponseDTO<ICollection<SettingOutputDTO>>
                 {
                     IsSuccess = true,

@@ -1,4 +1,5 @@
 using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 using Infrastructure.Services.ApiClient.Interface;
 using System.Net;
 using System.Net.Http.Json;
@@ -40,7 +41,7 @@ public class UsuarioApiService : ApiServiceBase, IUsuarioApiService
         }
     }
 
-    public async Task<ApiResponseDTO<UsuarioDTO>> GetAsync(int id)
+    public async Task<ApiResponseDTO<Usuario>> GetAsync(int id)
     {
         try
         {
@@ -48,17 +49,17 @@ public class UsuarioApiService : ApiServiceBase, IUsuarioApiService
 
             if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
             {
-                UsuarioDTO? usuarioDto = JsonSerializer.Deserialize<UsuarioDTO>(await httpResponse.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+                Usuario? usuario = JsonSerializer.Deserialize<Usuario>(await httpResponse.Content.ReadAsStringAsync(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
 
-                return new ApiResponseDTO<UsuarioDTO>
+                return new ApiResponseDTO<Usuario>
                 {
                     IsSuccess = true,
                     StatusCode = httpResponse.StatusCode,
-                    Value = usuarioDto!
+                    Value = usuario!
                 };
             }
 
-            ApiResponseDTO<UsuarioDTO> apiResponse = new()
+            ApiResponseDTO<Usuario> apiResponse = new()
             {
                 IsSuccess = false,
                 StatusCode = httpResponse.StatusCode,
@@ -206,6 +207,52 @@ public class UsuarioApiService : ApiServiceBase, IUsuarioApiService
         try
         {
             HttpResponseMessage httpResponse = await _httpClient.PutAsJsonAsync($"{apiVersion}/usuario", usuarioDto);
+            string response = await httpResponse.Content.ReadAsStringAsync();
+
+            ApiResponseDTO<bool> apiResponse = new()
+            {
+                IsSuccess = httpResponse.IsSuccessStatusCode,
+                StatusCode = httpResponse.StatusCode,
+                Message = response,
+                Value = httpResponse.IsSuccessStatusCode
+            };
+
+            return apiResponse;
+        }
+        catch (Exception ex)
+        {
+            throw new Exception($"Usuario/Put: {ex.Message}");
+        }
+    }
+
+    public async Task<ApiResponseDTO<bool>> PostAsync(Usuario usuario)
+    {
+        try
+        {
+            HttpResponseMessage httpResponse = await _httpClient.PostAsJsonAsync($"{apiVersion}/usuario", usuario);
+            string response = await httpResponse.Content.ReadAsStringAsync();
+
+            ApiResponseDTO<bool> apiResponse = new()
+            {
+                IsSuccess = httpResponse.IsSuccessStatusCode,
+                StatusCode = httpResponse.StatusCode,
+                Message = response,
+                Value = httpResponse.IsSuccessStatusCode
+            };
+
+            return apiResponse;
+        }
+        catch (Exception ex)
+        {
+            throw new Exception($"Usuario/Post: {ex.Message}");
+        }
+    }
+
+    public async Task<ApiResponseDTO<bool>> PutAsync(Usuario usuario)
+    {
+        try
+        {
+            HttpResponseMessage httpResponse = await _httpClient.PutAsJsonAsync($"{apiVersion}/usuario", usuario);
             string response = await httpResponse.Content.ReadAsStringAsync();
 
             ApiResponseDTO<bool> apiResponse = new()

@@ -9,9 +9,18 @@ namespace Infrastructure.Services.OneSignal;
 /// </summary>
 public class OneSignalService : IOneSignalService
 {
+    private readonly string urlBase;
+
+    /// <summary>
+    /// The notifications address is a setting, so a try can point it at a stand-in server.
+    /// </summary>
+    public OneSignalService(string urlBase = "https://onesignal.com/api/v1/notifications")
+    {
+        this.urlBase = urlBase;
+    }
+
     public async Task<bool> Push(string contents, List<string> external_id)
     {
-        var urlBase = "https://onesignal.com/api/v1/notifications";
         var appId = "YOUR_ONESIGNAL_APP_ID";
         var restApi = "YOUR_ONESIGNAL_REST_API_KEY";
         // A new client is created and disposed on every call, so no headers or connections carry

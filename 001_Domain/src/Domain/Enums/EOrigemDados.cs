@@ -25,6 +25,25 @@ namespace Pelrifen.Domain.Enums
         ReceberCreditoRotativo = 16,
         ReceberDevolucao = 17,
         ReceberVendaPrazo = 18,
-        VendaValorSellOut = 19
+        VendaValorSellOut = 19,
+        // Spellings the Sync's EntradaDadoAppService uses.
+        Venda = VendaPDV,
+        NotaSaida = NotaSaída,
+        PagamentoFornecedor = PagarFornecedor,
+        AdiantamentoFornecedor = PagarAdiantamento,
+        Perda = EstoquePerda,
+        Quebra = EstoqueQuebra,
+        Consumo = EstoqueConsumo,
+        OutraReceita = ReceberOutrasReceitas,
+        Taxa = ReceberCaixa,
+        RecebimentoCaixa = ReceberCaixa,
+        Verba = ReceberVerba,
+        RecebimentoCheque = ReceberCheque,
+        Contrato = ReceberContrato,
+        Conveniado = ReceberConveniado,
+        CreditoRotativo = ReceberCreditoRotativo,
+        Devolucao = ReceberDevolucao,
+        VendaPrazo = ReceberVendaPrazo,
+        ValorSellOut = VendaValorSellOut
     }
 }

@@ -7,6 +7,9 @@ namespace Pelrifen.Domain.Enums
     {
         Emissao = 0,
         Vencimento = 1,
-        Pagamento = 2
+        Pagamento = 2,
+        // Spellings the Sync repositories use.
+        VENCIMENTO = Vencimento,
+        DataVencimento = Vencimento
     }
 }

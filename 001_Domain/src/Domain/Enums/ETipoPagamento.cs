@@ -6,6 +6,9 @@ namespace Pelrifen.Domain.Enums
     public enum ETipoPagamento
     {
         Despesa = 0,
-        Entrada = 1
+        Entrada = 1,
+        // Spellings the Sync repositories use.
+        PAGARFORNECEDOR = Entrada,
+        PAGAROUTRASDESPESAS = Despesa
     }
 }

@@ -8,12 +8,12 @@ namespace Infrastructure.Services.ApiClient.Interface;
 /// </summary>
 public interface IAccountApiService
 {
-	Task<ApiResponseDTO<TokenDTO>> PostAsync(LoginDTO login);
+	Task<ApiResponseDTO<TokenOutputDTO>> PostAsync(LoginDTO login);
 	Task<ApiResponseDTO<TokenDTO>> PostAsync(LoginKeyDTO loginKeyDto);
 	/// <summary>
 	/// Issues a token for a company and device type rather than for credentials.
 	/// </summary>
-	Task<ApiResponseDTO<TokenDTO>> PostAsync(int empresaId, int deviceType);
+	Task<ApiResponseDTO<TokenOutputDTO>> PostAsync(int empresaId, int deviceType);
 	Task<ApiResponseDTO<bool>> PostAsync(UsuarioCreateDTO usuarioCreateDto);
 	Task<ApiResponseDTO<bool>> PostForgotAsync(LoginForgotDTO loginForgotDto);
 }

@@ -1,4 +1,5 @@
 using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 
 namespace Infrastructure.Services.ApiClient.Interface
 {
@@ -7,6 +8,13 @@ namespace Infrastructure.Services.ApiClient.Interface
         Task<ApiResponseDTO<bool>> PostAsync(UsuarioInsertDTO usuarioDto);
 
         Task<ApiResponseDTO<bool>> PutAsync(UsuarioDTO usuarioDto);
+
+        /// <summary>
+        /// The entity forms the UI sends, on the same route as the DTO forms.
+        /// </summary>
+        Task<ApiResponseDTO<bool>> PostAsync(Usuario usuario);
+
+        Task<ApiResponseDTO<bool>> PutAsync(Usuario usuario);
 
         Task<ApiResponseDTO<bool>> PutBloquearAsync(int id);
 
@@ -24,7 +32,10 @@ namespace Infrastructure.Services.ApiClient.Interface
         /// </summary>
         Task<ApiResponseDTO<bool>> GetExisteAsync(string login);
 
-        Task<ApiResponseDTO<UsuarioDTO>> GetAsync(int id);
+        /// <summary>
+        /// Read as the entity, since the UI edits its password and settings fields.
+        /// </summary>
+        Task<ApiResponseDTO<Usuario>> GetAsync(int id);
 
         Task<ApiResponseDTO<ICollection<UsuarioGrupoConexaoDTO>>> GetAsync();
 

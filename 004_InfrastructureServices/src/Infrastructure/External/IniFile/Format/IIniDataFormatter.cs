@@ -1,5 +1,5 @@
-using Infrastructure.External.IniFile.Configuration;
-using Infrastructure.External.IniFile.Model;
+using IniParser.Model.Configuration;
+using IniParser.Model;
 
 namespace Infrastructure.External.IniFile.Format;
 
