@@ -1,0 +1,144 @@
+using System.Security.Claims;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace ApiServer;
+
+/// <summary>
+/// Issues HS256 JWTs with the claims the UI's and the Sync's AuthorizeProvider read (full ClaimTypes URIs):
+/// role (string or array), primarysid = active company (EmpresaId), sid = user id (0 for the Sync),
+/// nameidentifier = PersonalId (the user's login, or the Sync's key), name; plus exp/iat/nbf.
+/// </summary>
+public sealed class TokenIssuer(string key, int hours)
+{
+    public DateTime NewExpiry() => DateTime.UtcNow.AddHours(hours);
+
+    public string Issue(int empresaId, int userId, string personalId, string name, string[] roles, DateTime expiresUtc)
+    {
+        var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        var payload = new JsonObject
+        {
+            [ClaimTypes.Role] = roles.Length == 1 ? JsonValue.Create(roles[0]) : new JsonArray(roles.Select(r => (JsonNode)r!).ToArray()),
+            [ClaimTypes.PrimarySid] = empresaId.ToString(),
+            [ClaimTypes.Sid] = userId.ToString(),
+            [ClaimTypes.NameIdentifier] = personalId,
+            [ClaimTypes.Name] = name,
+            ["nbf"] = now,
+            ["iat"] = now,
+            ["exp"] = new DateTimeOffset(expiresUtc).ToUnixTimeSeconds(),
+        };
+        // The clients decode the payload with Convert.FromBase64String, which rejects the base64url characters
+        // '-' and '_'. ASCII JSON yields them only for '>', '?', '~' (and DEL); the default encoder already
+        // escapes '>' and non-ASCII, so '?' and '~' are escaped too (still the same JSON).
+        var json = payload.ToJsonString().Replace("?", "\\u003F").Replace("~", "\\u007E");
+        var head = B64("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"u8.ToArray()) + "." + B64(Encoding.UTF8.GetBytes(json));
+        var sig = HMACSHA256.HashData(Encoding.UTF8.GetBytes(key), Encoding.ASCII.GetBytes(head));
+        return head + "." + B64(sig);
+    }
+
+    static string B64(byte[] b) => Convert.ToBase64String(b).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+}
+
+/// <summary>The Account routes: sign-in by user/password and by the Sync's key, and the company refresh.</summary>
+public static class Account
+{
+    record LoginIn(string? Email, string? Password, bool ManterLogado, int DeviceCode);
+    record LoginKeyIn(string? Chave, string? SecurityKey, int DeviceCode);
+
+    static readonly JsonSerializerOptions CaseInsensitive = new() { PropertyNameCaseInsensitive = true };
+
+    public static void Map(WebApplication app, Store store, TokenIssuer tokens, string securityKey)
+    {
+        app.MapPost("/v5/Account/Login", async (HttpContext ctx) =>
+        {
+            var input = await JsonSerializer.DeserializeAsync<LoginIn>(ctx.Request.Body, CaseInsensitive);
+            lock (store.Sync)
+            {
+                var user = store.Rows("usuarios").FirstOrDefault(u =>
+                    string.Equals(Store.Str(Store.Get(u, "login")), input?.Email, StringComparison.OrdinalIgnoreCase)
+                    && Store.Str(Store.Get(u, "senha")) == input?.Password);
+                if (user == null) return Results.Text("Usuário ou senha inválidos.", statusCode: 401);
+                if (Store.Str(Store.Get(user, "status")) != "A") return Results.Text("Usuário bloqueado ou inativo.", statusCode: 401);
+                return Results.Json(UserToken(store, tokens, user, (int)Store.Num(Store.Get(user, "empresaId"))));
+            }
+        });
+
+        app.MapPost("/v5/Account/Login/Key", async (HttpContext ctx) =>
+        {
+            var input = await JsonSerializer.DeserializeAsync<LoginKeyIn>(ctx.Request.Body, CaseInsensitive);
+            lock (store.Sync)
+            {
+                var key = store.Rows("empresaskeys").FirstOrDefault(k => Store.Str(Store.Get(k, "chave")) == input?.Chave);
+                if (key == null || input?.SecurityKey != securityKey)
+                    return Results.Text("Chave de acesso inválida.", statusCode: 401);
+                // The contract as the seed (or the admin pages) holds it: active and not cancelled.
+                var cancel = Store.Str(Store.Get(key, "dataCancelamento"));
+                if (Store.Str(Store.Get(key, "status")) != "A"
+                    || (DateTime.TryParse(cancel, out var c) && c <= DateTime.UtcNow))
+                    return Results.Text("Chave de acesso bloqueada ou cancelada.", statusCode: 401);
+                int empresaId = (int)Store.Num(Store.Get(key, "empresaId"));
+                var exp = tokens.NewExpiry();
+                var company = Company(store, empresaId);
+                return Results.Json(new JsonObject
+                {
+                    ["companyName"] = company,
+                    ["userName"] = "Sync360",
+                    ["userLogin"] = input!.Chave,
+                    ["userProfile"] = "Terminal",
+                    ["token"] = tokens.Issue(empresaId, 0, input.Chave!, "Sync360", ["Terminal"], exp),
+                    ["expiration"] = exp,
+                });
+            }
+        });
+
+        app.MapPost("/v5/Account/refresh/token/{empresaId:int}/{deviceType:int}", (HttpContext ctx, int empresaId, int deviceType) =>
+        {
+            lock (store.Sync)
+            {
+                int userId = int.TryParse(ctx.User.FindFirst(ClaimTypes.Sid)?.Value, out var u) ? u : 0;
+                var user = store.Rows("usuarios").FirstOrDefault(r => Store.Num(Store.Get(r, "id")) == userId);
+                if (user == null) return Results.Text("Usuário não localizado.", statusCode: 401);
+                if (!store.Rows("empresas").Any(e => Store.Num(Store.Get(e, "id")) == empresaId))
+                    return Results.Text("Empresa não localizada.", statusCode: 404);
+                var roles = Roles(user);
+                bool allowed = Store.Num(Store.Get(user, "empresaId")) == empresaId
+                               || roles.Contains("SysAdmin") || roles.Contains("MultiAcesso")
+                               || (Store.Get(user, "empresas") as JsonArray)?.Any(x => Store.Num(x) == empresaId) == true;
+                if (!allowed) return Results.Text("Usuário sem acesso a esta empresa.", statusCode: 403);
+                return Results.Json(UserToken(store, tokens, user, empresaId));
+            }
+        }).RequireAuthorization();
+    }
+
+    static string[] Roles(JsonObject user) => Store.Get(user, "roles") switch
+    {
+        JsonArray a => a.Select(Store.Str).ToArray(),
+        { } v => [Store.Str(v)],
+        null => [],
+    };
+
+    static string Company(Store store, int empresaId)
+    {
+        var row = store.Rows("empresas").FirstOrDefault(e => Store.Num(Store.Get(e, "id")) == empresaId);
+        return row == null ? "" : Store.Str(Store.Get(row, "nomeFantasia") ?? Store.Get(row, "razaoSocial"));
+    }
+
+    static JsonObject UserToken(Store store, TokenIssuer tokens, JsonObject user, int empresaId)
+    {
+        var exp = tokens.NewExpiry();
+        var login = Store.Str(Store.Get(user, "login"));
+        var name = Store.Str(Store.Get(user, "nome"));
+        return new JsonObject
+        {
+            ["companyName"] = Company(store, empresaId),
+            ["userName"] = name,
+            ["userLogin"] = login,
+            ["userPicture"] = Store.Str(Store.Get(user, "fotoId")),
+            ["userProfile"] = Store.Str(Store.Get(user, "perfil")),
+            ["token"] = tokens.Issue(empresaId, (int)Store.Num(Store.Get(user, "id")), login, name, Roles(user), exp),
+            ["expiration"] = exp,
+        };
+    }
+}

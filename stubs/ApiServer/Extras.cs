@@ -1,0 +1,45 @@
+using System.Text.Json.Nodes;
+
+namespace ApiServer;
+
+/// <summary>
+/// Endpoints that 004's other clients reach when a try points them here: the push service (OneSignal-style
+/// POST v1/notifications, Basic authorization) and the broker (POST/DELETE {version}/gatilhos?jobid=..., header
+/// X-Api-Key, answer {"mensagem": ...}). Both only record what they receive.
+/// </summary>
+public static class Extras
+{
+    public static void Map(WebApplication app, Store store, string brokerKey)
+    {
+        app.MapPost("/v1/notifications", async (HttpContext ctx) =>
+        {
+            if (!ctx.Request.Headers.Authorization.ToString().StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+                return Results.Text("Authorization required.", statusCode: 401);
+            var body = await JsonNode.ParseAsync(ctx.Request.Body) as JsonObject ?? [];
+            lock (store.Sync)
+            {
+                var row = store.Upsert("notificacoespush", body);
+                var ids = Store.Get(row, "include_external_user_ids") as JsonArray;
+                return Results.Json(new JsonObject { ["id"] = Store.Str(Store.Get(row, "id")), ["recipients"] = ids?.Count ?? 0 });
+            }
+        });
+
+        app.MapMethods("/{version}/gatilhos", ["POST", "DELETE"], (HttpContext ctx, string version, long jobid, string? agendado) =>
+        {
+            if (ctx.Request.Headers["X-Api-Key"].ToString() != brokerKey)
+                return Results.Json(new JsonObject { ["mensagem"] = "Chave da API inválida." }, statusCode: 401);
+            lock (store.Sync)
+            {
+                var rows = store.Rows("brokergatilhos");
+                if (HttpMethods.IsDelete(ctx.Request.Method))
+                {
+                    int n = rows.RemoveAll(r => Store.Num(Store.Get(r, "jobId")) == jobid);
+                    return Results.Json(new JsonObject { ["mensagem"] = n > 0 ? $"Gatilho {jobid} removido." : $"Gatilho {jobid} não localizado." });
+                }
+                rows.RemoveAll(r => Store.Num(Store.Get(r, "jobId")) == jobid);
+                rows.Add(new JsonObject { ["jobId"] = jobid, ["agendado"] = agendado });
+                return Results.Json(new JsonObject { ["mensagem"] = $"Gatilho {jobid} agendado ({agendado})." });
+            }
+        });
+    }
+}
