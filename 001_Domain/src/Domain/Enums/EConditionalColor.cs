@@ -11,6 +11,19 @@ namespace Pelrifen.Domain.Enums
         SeaGreen,
         Yellow,
         Lilac,
-        Cyan
+        Cyan,
+        // Scales the UI names with no colour of their own here, and other spellings the UI uses.
+        Buy,
+        Sell,
+        Margin,
+        RedGreen,
+        BlueYellow,
+        LightBlue = Blue,
+        LightYellow = Yellow,
+        LightLilac = Lilac,
+        Amber = Yellow,
+        Positive = Green,
+        Verdes = Green,
+        Negative = Red
     }
 }

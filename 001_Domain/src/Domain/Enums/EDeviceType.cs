@@ -14,6 +14,14 @@ namespace Pelrifen.Domain.Enums
         MacOS = 5,
         Linux = 6,
         Sync = 7,
-        VRMaster = 8
+        VRMaster = 8,
+        Time = 9,
+        // Other spellings the UI uses.
+        Ios = iOS,
+        Macos = MacOS,
+        VrMaster = VRMaster,
+        Web = Portal,
+        SyncOnLine = Sync,
+        Sincronizador = Sync
     }
 }

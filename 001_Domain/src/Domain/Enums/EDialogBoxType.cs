@@ -15,6 +15,35 @@ namespace Pelrifen.Domain.Enums
         NoAction,
         Padrao,
         Desbloquear,
-        Exportar
+        Exportar,
+        // Kinds the UI's DialogBox and pages name.
+        Confirmacao,
+        OK,
+        Informacao,
+        Alerta,
+        Progresso,
+        Acoes,
+        Blank,
+        Basico,
+        Normal,
+        Custom,
+        FORM,
+        Grid,
+        Input,
+        Login,
+        Danger,
+        Exclamation,
+        EdicaoCancelarConfirmar,
+        // Other spellings the UI uses.
+        Filtro = Filtrar,
+        Filter = Filtrar,
+        Confirm = Confirmar,
+        Confirmation = Confirmar,
+        Question = Confirmar,
+        Info = Informacao,
+        Informar = Informacao,
+        Warning = Alerta,
+        WARNING = Alerta,
+        Alert = Alerta
     }
 }

@@ -44,6 +44,8 @@ namespace Pelrifen.Domain.Enums
         CreditoRotativo = ReceberCreditoRotativo,
         Devolucao = ReceberDevolucao,
         VendaPrazo = ReceberVendaPrazo,
-        ValorSellOut = VendaValorSellOut
+        ValorSellOut = VendaValorSellOut,
+        // Spelling the UI's xlsx import uses.
+        Importação = Excel
     }
 }

@@ -9,6 +9,16 @@ namespace Pelrifen.Domain.Enums
         Card,
         Load,
         Painel,
-        GridHorizontal
+        GridHorizontal,
+        // Models the UI's Skeleton component draws, and other spellings the UI uses.
+        ARVORE,
+        INLINE,
+        Grafico,
+        GRID = Grid,
+        Datagrid = Grid,
+        Table = Grid,
+        CARD = Card,
+        Text = INLINE,
+        Chart = Grafico
     }
 }

@@ -27,6 +27,10 @@ namespace Pelrifen.Domain.Enums
         PrazoMedio,
         Estoque,
         NCG,
-        Resultado
+        Resultado,
+        // Other spellings the UI uses.
+        Contribuição = Contribuicao,
+        QuantidadeCupom = QuantidadeMediaCupom,
+        ResultadoPrevisto = Resultado
     }
 }

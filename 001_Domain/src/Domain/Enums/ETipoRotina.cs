@@ -7,5 +7,6 @@ public enum ETipoRotina
 {
     Orcamento = 1,
     Metricas = 2,
-    VRMaster = 3
+    VRMaster = 3,
+    Metrica = Metricas
 }

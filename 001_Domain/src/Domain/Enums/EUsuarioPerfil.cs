@@ -10,5 +10,6 @@ public enum EUsuarioPerfil
     Supervisor=3,
     Financeiro=4,
     Comprador=5,
-    Outros=6
+    Outros=6,
+    Fiscal=Financeiro
 }

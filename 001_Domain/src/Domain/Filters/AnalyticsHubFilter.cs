@@ -62,6 +62,13 @@ namespace Pelrifen.Domain.Filters
 
         public DateTime DataAnteriorFinal { get; set; }
 
+        /// <summary>
+        /// The UI's names of the previous-period dates.
+        /// </summary>
+        public DateTime DataAntInicial { get => DataAnteriorInicial; set => DataAnteriorInicial = value; }
+
+        public DateTime DataAntFinal { get => DataAnteriorFinal; set => DataAnteriorFinal = value; }
+
         public DateTime DataInicial { get; set; }
 
         public DateTime DataFinal { get; set; }

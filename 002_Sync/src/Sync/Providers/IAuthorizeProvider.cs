@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using System.Threading.Tasks;
 
 namespace Sync.Providers

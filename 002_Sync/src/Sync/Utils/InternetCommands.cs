@@ -2,8 +2,9 @@ using System;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using Sync.AppServices.Configs;
 
-namespace Pelrifen.Sync.Utils
+namespace Sync.Utils
 {
     public class InternetCommands
     {
@@ -13,7 +14,7 @@ namespace Pelrifen.Sync.Utils
             {
                 Ping ping = new Ping();
 
-                PingReply reply = ping.Send("8.8.8.8");
+                PingReply reply = ping.Send(Config.PingHost);
                 if (reply.Status == IPStatus.Success)
                 {
                     return true;
@@ -45,7 +46,7 @@ namespace Pelrifen.Sync.Utils
                 try
                 {
                     // Waits up to 10000 ms per hop; a 32-byte zero payload is sent.
-                    reply = p.Send("8.8.8.8", 10000, buf, opt);
+                    reply = p.Send(Config.PingHost, 10000, buf, opt);
                 }
                 catch(PingException ex)
                 {

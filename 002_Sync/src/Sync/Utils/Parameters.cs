@@ -1,10 +1,9 @@
-using Pelrifen.Sync.Master.DTOs.Sincronizador;
-using Pelrifen.Sync.Master.Entities;
+using Sync.Master.Entities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-namespace Pelrifen.Sync.Utils
+namespace Sync.Utils
 {
     /// <summary>
     /// Static state shared across the agent; the INI-backed fields load in the type initializer,
@@ -228,6 +227,10 @@ namespace Pelrifen.Sync.Utils
         public static bool DreDetalhaQuebra { get; set; }
 
         public static bool DreDetalhaConsumo { get; set; }
+
+        public static string TipoRecebivelCaixa { get; set; }
+
+        public static string MonTransferencia { get; set; }
 
         #endregion
     }

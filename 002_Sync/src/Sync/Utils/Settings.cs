@@ -1,11 +1,10 @@
 using Npgsql;
 using System;
-using IniFileCore;
-using IniFileCore.Model;
-using Pelrifen.Sync.AppServices.Configs;
-using Pelrifen.Sync.Master.DTOs.Integracao;
+using IniParser;
+using IniParser.Model;
+using Sync.AppServices.Configs;
 
-namespace Pelrifen.Sync.Utils
+namespace Sync.Utils
 {
     /// <summary>
     /// Keeps the INI contents in memory and rewrites the whole file on every write.
@@ -78,6 +77,20 @@ namespace Pelrifen.Sync.Utils
             // no key is set.
             if (String.IsNullOrEmpty(GetValue("ConexaoRemota", "Key")))
                 WriteValue("ConexaoRemota", "Key", string.Empty);
+
+
+
+            if (String.IsNullOrEmpty(GetValue("Servidor", "AppServiceUrl")))
+                WriteValue("Servidor", "AppServiceUrl", "https://app5.retail-portal.example/api/");
+
+            if (String.IsNullOrEmpty(GetValue("Servidor", "HubServicesUrl")))
+                WriteValue("Servidor", "HubServicesUrl", "https://hub5.retail-portal.example/hub");
+
+            if (String.IsNullOrEmpty(GetValue("Servidor", "UpdateUrl")))
+                WriteValue("Servidor", "UpdateUrl", "http://pack.retail-portal.example");
+
+            if (String.IsNullOrEmpty(GetValue("Servidor", "PingHost")))
+                WriteValue("Servidor", "PingHost", "8.8.8.8");
 
 
 

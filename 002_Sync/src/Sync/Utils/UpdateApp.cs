@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace Pelrifen.Sync.Utils
+namespace Sync.Utils
 {
     public static class UpdateApp
     {
@@ -37,8 +37,8 @@ namespace Pelrifen.Sync.Utils
         {
             try
             {
-                var updateUrl = Pelrifen.Sync.AppServices.Configs.Config.UpdateUrl;
-                var versionFile = Pelrifen.Sync.AppServices.Configs.Config.VersionFileName;
+                var updateUrl = Sync.AppServices.Configs.Config.UpdateUrl;
+                var versionFile = Sync.AppServices.Configs.Config.VersionFileName;
 
                 var url = updateUrl + "/" + versionFile;
 

@@ -114,4 +114,9 @@ public class DashboardFornecedorItemDTO
     public int TempoEntregaMedio { get; set; }
 
     public int PrazoMedio { get; set; }
+
+    /// <summary>
+    /// Days delivered after (positive) or before (negative) the deadline, as the UI's supplier grid shows it.
+    /// </summary>
+    public int TempoEntrega { get; set; }
 }

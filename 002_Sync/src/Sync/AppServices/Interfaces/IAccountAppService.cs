@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 
 namespace Sync.AppServices.Interfaces;
 

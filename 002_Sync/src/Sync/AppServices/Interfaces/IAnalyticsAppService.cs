@@ -1,5 +1,5 @@
-using Domain.Dtos.Analytics;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos.Analytics;
+using Pelrifen.Domain.Filters;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Sync.AppServices.Interfaces;

@@ -1,5 +1,5 @@
-using Domain.Dtos.Controller;
-using Domain.Filters;
+using Pelrifen.Domain.Dtos.Controller;
+using Pelrifen.Domain.Filters;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Sync.AppServices.Interfaces;

@@ -1,5 +1,5 @@
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 
 namespace Sync.AppServices.Interfaces;
 

@@ -1,4 +1,4 @@
-using Domain.Filters;
+using Pelrifen.Domain.Filters;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Sync.AppServices.Interfaces;

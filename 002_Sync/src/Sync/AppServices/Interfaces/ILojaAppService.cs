@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using Sync.Master.DTOs;
 
 namespace Sync.AppServices.Interfaces;

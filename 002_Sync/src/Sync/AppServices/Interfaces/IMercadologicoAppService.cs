@@ -1,4 +1,4 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Sync.AppServices.Interfaces;

@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Sync.AppServices.Interfaces;

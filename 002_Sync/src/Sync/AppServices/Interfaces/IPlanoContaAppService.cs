@@ -1,4 +1,4 @@
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
 namespace Sync.AppServices.Interfaces;
 

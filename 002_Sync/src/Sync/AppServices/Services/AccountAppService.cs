@@ -1,4 +1,4 @@
-using Domain.Dtos;
+using Pelrifen.Domain.Dtos;
 using Infrastructure.Services.ApiClient.Interface;
 using Sync.AppServices.Interfaces;
 

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using Pelrifen.Infrastructure.Enums;
 using Pelrifen.Infrastructure.Extensions;
 using Pelrifen.Infrastructure.Utils;
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using Microsoft.AspNetCore.SignalR.Client;
 using Sync.AppServices.Interfaces;
 using Sync.Master.DTOs.Analytics;

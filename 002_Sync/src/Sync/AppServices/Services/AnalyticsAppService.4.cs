@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using Sync.AppServices.Interfaces;
 
 namespace Sync.AppServices.Services

@@ -1,12 +1,12 @@
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Sync.Providers;
-using Pelrifen.Sync.Utils;
+using Sync.Providers;
+using Sync.Utils;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Net.Http.Headers;
 using System.Security.Claims;
 using System.Text.Json;
 
-namespace Pelrifen.Sync.AppServices.Services;
+namespace Sync.AppServices.Services;
 
 /// <summary>
 /// Holds the bearer token in memory and builds the signed-in user from its JWT payload; Login and
@@ -141,7 +141,7 @@ public class AuthorizeProvider : AuthenticationStateProvider, IAuthorizeProvider
         return Convert.FromBase64String(base64);
     }
 
-    public async Task Login(TokenOutputDTO tokenOutputDto)
+    public async Task Login(TokenDTO tokenOutputDto)
     {
         try
         {

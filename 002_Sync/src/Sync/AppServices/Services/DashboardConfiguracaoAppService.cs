@@ -1,7 +1,7 @@
 using Infrastructure.Services.ApiClient.Interface;
 using Sync.AppServices.Interfaces;
-using Domain.Entities;
-using Domain.Data;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Data;
 
 namespace Sync.AppServices.Services;
 

@@ -1,7 +1,7 @@
 using Infrastructure.Services.ApiClient.Interface;
 using Sync.AppServices.Interfaces;
 using Sync.Master.Infra.Data.Interfaces;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 
 namespace Sync.AppServices.Services;
 
@@ -91,7 +91,7 @@ public class EmpresaAppService : AppServiceBase, IEmpresaAppService
                     NomeFantasia = loja.NomeFantasia.Length == 0 ? null : loja.NomeFantasia,
                     Endereco = loja.Endereco.Length == 0 ? null : loja.Endereco,
                     Numero = loja.Numero.Length == 0 ? null : loja.Numero,
-                    Complemento = loja.Complemento.Length == 0 ? null : loja.Complemento,
+                    Complemento = string.IsNullOrEmpty(loja.Complemento) ? null : loja.Complemento,
                     Bairro = loja.Bairro.Length == 0 ? null : loja.Bairro,
                     MunicipioId = loja.Id_Municipio,
                     EstadoId = loja.Id_Estado,
@@ -133,7 +133,7 @@ public class EmpresaAppService : AppServiceBase, IEmpresaAppService
                     NomeFantasia = loja.NomeFantasia.Length == 0 ? null : loja.NomeFantasia,
                     Endereco = loja.Endereco.Length == 0 ? null : loja.Endereco,
                     Numero = loja.Numero.Length == 0 ? null : loja.Numero,
-                    Complemento = loja.Complemento.Length == 0 ? null : loja.Complemento,
+                    Complemento = string.IsNullOrEmpty(loja.Complemento) ? null : loja.Complemento,
                     Bairro = loja.Bairro.Length == 0 ? null : loja.Bairro,
                     MunicipioId = loja.Id_Municipio,
                     EstadoId = loja.Id_Estado,

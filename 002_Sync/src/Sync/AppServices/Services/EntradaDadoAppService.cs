@@ -1,11 +1,13 @@
-using Domain.Dtos;
-using Domain.Entities;
-using Domain.Enums;
-using Domain.Utils;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
+using Pelrifen.Domain.Enums;
+using Pelrifen.Domain.Utils;
 using Microsoft.AspNetCore.SignalR.Client;
 using Npgsql;
 using Sync.AppServices.Interfaces;
 using Sync.Master.DTOs;
+using DadoGerencialOutputDTO = Sync.Master.DTOs.DadoGerencialOutputDTO;
+using DadoFinanceiroOutputDTO = Sync.Master.DTOs.DadoFinanceiroOutputDTO;
 using Sync.Master.Entities;
 using Sync.Master.Infra.Data.Interfaces;
 using Sync.Utils;

@@ -4,8 +4,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Domain.Data;
-using Domain.Dtos;
+using Pelrifen.Domain.Data;
+using Pelrifen.Domain.Dtos;
 using Microsoft.AspNetCore.Components;
 using Npgsql;
 using Sync.AppServices.Interfaces;
@@ -14,6 +14,7 @@ using Sync.Master.Entities;
 using Sync.Master.Infra.Data.Configurations;
 using Sync.Providers;
 using Sync.Utils;
+using Sync.Master.Enums;
 
 namespace Sync.AppServices.Services;
 

@@ -1,7 +1,7 @@
 using Infrastructure.Services.ApiClient.Interface;
 using Microsoft.AspNetCore.SignalR.Client;
 using Sync.AppServices.Interfaces;
-using Domain.Filters;
+using Pelrifen.Domain.Filters;
 using Sync.Master.Entities;
 using Sync.Master.Infra.Data.Interfaces;
 using Sync.Master.Infra.Data.Repositories;

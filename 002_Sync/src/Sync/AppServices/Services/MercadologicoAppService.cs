@@ -1,8 +1,9 @@
 using Infrastructure.Services.ApiClient.Interface;
 using Microsoft.AspNetCore.SignalR.Client;
 using Sync.AppServices.Interfaces;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using Sync.Master.Infra.Data.Interfaces;
+using Sync.Utils;
 
 namespace Sync.AppServices.Services;
 

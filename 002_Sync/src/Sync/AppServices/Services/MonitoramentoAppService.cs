@@ -1,12 +1,12 @@
 using Infrastructure.Services.ApiClient.Interface;
 using Microsoft.AspNetCore.SignalR.Client;
 using Sync.AppServices.Interfaces;
-using Domain.Utils;
+using Pelrifen.Domain.Utils;
 using Sync.Master.Infra.Data.Interfaces;
 using Sync.Master.DTOs;
 using Sync.Utils;
 using Sync.Master.Entities;
-using Domain.Entities;
+using Pelrifen.Domain.Entities;
 using Sync.Master.Enums;
 
 namespace Sync.AppServices.Services;
@@ -120,10 +120,10 @@ public class MonitoramentoAppService : AppServiceBase, IMonitoramentoAppService
 
     /// <summary>
     /// This method loads every commercial source for one store and day. Because the tuple has more
-    /// than seven elements, the last five lists sit in the nested Rest tuple, and the caller at 260
+    /// than seven elements, the last five lists sit in the nested eighth element (Item8), and the caller at 260
     /// must unpack them in the same order.
     /// </summary>
-    private async Task<(List<PedidoCompraOutputDTO> Item1, List<MonitoramentoNotaEntradaOutputDTO> Item2, List<MonitoramentoNotaSaidaOutputDTO> Item3, List<VendaCustoMercadologicoOutputDTO> Item4, List<VendaPdvCupomMercadologicoOutputDTO> Item5, List<MonitoramentoPerdaOutputDTO> Item6, List<MonitoramentoQuebraOutputDTO> Item7, (List<MonitoramentoConsumoOutputDTO> Item1, List<VendaCustoAtacarejoMercadologicoOutputDTO> Item2, List<EstoqueOutputDTO> Item3, List<EstoqueTransferenciaInternaDTO> Item4, List<EstoqueTransformadoDTO> Item5) Rest)> BuscarDadosMonitoramento(int lojaId, DateTime data)
+    private async Task<(List<PedidoCompraOutputDTO> Item1, List<MonitoramentoNotaEntradaOutputDTO> Item2, List<MonitoramentoNotaSaidaOutputDTO> Item3, List<VendaCustoMercadologicoOutputDTO> Item4, List<VendaPdvCupomMercadologicoOutputDTO> Item5, List<MonitoramentoPerdaOutputDTO> Item6, List<MonitoramentoQuebraOutputDTO> Item7, (List<MonitoramentoConsumoOutputDTO> Item1, List<VendaCustoAtacarejoMercadologicoOutputDTO> Item2, List<EstoqueOutputDTO> Item3, List<EstoqueTransferenciaInternaDTO> Item4, List<EstoqueTransformadoDTO> Item5) Item8)> BuscarDadosMonitoramento(int lojaId, DateTime data)
     {
         try
         {

@@ -1,5 +1,5 @@
-using Domain.Data;
-using Domain.Entities;
+using Pelrifen.Domain.Data;
+using Pelrifen.Domain.Entities;
 using Infrastructure.Services.ApiClient.Interface;
 using Sync.AppServices.Interfaces;
 

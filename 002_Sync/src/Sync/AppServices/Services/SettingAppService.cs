@@ -1,6 +1,6 @@
-using Domain.Data;
-using Domain.Dtos;
-using Domain.Entities;
+using Pelrifen.Domain.Data;
+using Pelrifen.Domain.Dtos;
+using Pelrifen.Domain.Entities;
 using Infrastructure.Services.ApiClient.Interface;
 using Sync.AppServices.Interfaces;
 

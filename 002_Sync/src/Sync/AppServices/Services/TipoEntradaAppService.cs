@@ -5,7 +5,7 @@ using Sync.Master.Entities;
 using Sync.Master.Infra.Data.Interfaces;
 using Sync.Utils;
 using Microsoft.AspNetCore.SignalR.Client;
-using Entities = Domain.Entities;
+using Entities = Pelrifen.Domain.Entities;
 
 namespace Sync.AppServices.Services
 {

@@ -1,4 +1,4 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 
 namespace Sync.Master.DTOs
 {

@@ -19,4 +19,6 @@ public enum ETipoFinanceiro
     Fornecedor = 12,
     Despesa = 13,
     CarteiraDigital = 14,
+    PAGARFORNECEDOR = Fornecedor,
+    PAGAROUTRASDESPESAS = Despesa,
 }

@@ -1,4 +1,4 @@
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
 using System.Collections.ObjectModel;

@@ -1,4 +1,4 @@
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
 using System.Collections.ObjectModel;

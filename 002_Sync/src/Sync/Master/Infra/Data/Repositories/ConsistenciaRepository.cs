@@ -1,6 +1,6 @@
-using Pelrifen.Sync.Master.Entities;
-using Pelrifen.Sync.Master.Infra.Data.Configurations;
-using Pelrifen.Sync.Master.Interfaces.Repositories;
+using Sync.Master.Entities;
+using Sync.Master.Infra.Data.Configurations;
+using Sync.Master.Infra.Data.Interfaces;
 using Npgsql;
 using Npgsql.PostgresTypes;
 using NpgsqlTypes;
@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace Pelrifen.Sync.Master.Infra.Data.Repositories
+namespace Sync.Master.Infra.Data.Repositories
 {
     public class ConsistenciaRepository : RepositoryBase, IConsistenciaRepository
     {

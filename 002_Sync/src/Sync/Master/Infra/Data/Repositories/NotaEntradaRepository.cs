@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Data;
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using Npgsql;
 using NpgsqlTypes;
 using Sync.Master.DTOs;

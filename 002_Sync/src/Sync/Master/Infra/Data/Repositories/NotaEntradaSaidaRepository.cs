@@ -3,9 +3,8 @@ using Npgsql;
 using NpgsqlTypes;
 using Sync.Master.DTOs.Analytics;
 using Sync.Master.Infra.Data.Configurations;
-using Sync.Master.Infra.Data.Implementations;
 using Sync.Master.Infra.Data.Interfaces;
-using DashboardCompraItemDTO = Domain.Dtos.Analytics.DashboardCompraItemDTO;
+using DashboardCompraItemDTO = Pelrifen.Domain.Dtos.Analytics.DashboardCompraItemDTO;
 
 namespace Sync.Master.Infra.Data.Repositories;
 

@@ -3,7 +3,7 @@ using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
 using Sync.Master.Enums;
 using System.Collections.ObjectModel;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using Sync.Master.Infra.Data.Interfaces;
 using Sync.Master.Infra.Data.Configurations;
 

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using Domain.Enums;
+using Pelrifen.Domain.Enums;
 using Npgsql;
 using Sync.Master.DTOs;
 using Sync.Master.Enums;

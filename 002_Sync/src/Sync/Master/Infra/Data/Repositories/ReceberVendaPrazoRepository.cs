@@ -2,7 +2,6 @@ namespace Sync.Master.Infra.Data.Repositories;
 
 using Pelrifen.Domain.Entities;
 using System.Collections.Generic;
-using Pelrifen.Infrastructure;
 using Sync.Master.Infra.Data.Configurations;
 using Npgsql;
 using NpgsqlTypes;
@@ -11,7 +10,6 @@ using Sync.Master.DTOs;
 using Sync.Master.Infra.Data.Interfaces;
 using System.Threading.Tasks;
 using System.Data;
-using Pelrifen.Domain.Services;
 
 public class ReceberVendaPrazoRepository : RepositoryBase, IReceberVendaPrazoRepository
 {

@@ -2,7 +2,6 @@ namespace Sync.Master.Infra.Data.Repositories;
 
 using Pelrifen.Domain.Entities;
 using System.Collections.Generic;
-using Pelrifen.Infrastructure;
 using Sync.Master.Infra.Data.Configurations;
 using Npgsql;
 using NpgsqlTypes;

@@ -1,4 +1,4 @@
-using Domain.Dtos.Analytics;
+using Pelrifen.Domain.Dtos.Analytics;
 using Npgsql;
 using NpgsqlTypes;
 using Sync.Master.DTOs;

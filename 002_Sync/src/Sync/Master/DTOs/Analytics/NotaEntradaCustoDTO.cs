@@ -1,0 +1,13 @@
+namespace Sync.Master.DTOs.Analytics
+{
+    /// <summary>
+    /// Purchase value (notaentrada) per store or product.
+    /// </summary>
+    public class NotaEntradaCustoDTO
+    {
+        public int Id_Loja { get; set; }
+        public int Id_Produto { get; set; }
+        public decimal ValorEntrada { get; set; }
+        public decimal CustoComImposto { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Sync.Master.DTOs
+{
+    /// <summary>
+    /// Supplier rebate (verba) receivable value per supplier.
+    /// </summary>
+    public class ReceberVerbaFornecedorDTO
+    {
+        public int FornecedorId { get; set; }
+        public decimal Valor { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Sync.Master.DTOs
+{
+    /// <summary>
+    /// Sales returns value per store.
+    /// </summary>
+    public class VendaDevolucaoDTO
+    {
+        public int Id_Loja { get; set; }
+        public decimal Valor { get; set; }
+    }
+}
