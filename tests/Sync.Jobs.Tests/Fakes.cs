@@ -12,10 +12,12 @@ namespace Sync.Jobs.Tests;
 public sealed class Progress : IHubClientAppService
 {
     public List<string> Messages { get; } = [];
+    public List<string> Connections { get; } = [];
 
     public Task HubProgressBar(HubConnection hubConnection, string forConnectionId, int value, string origem, string acao, string ocorrencia, string mensagem)
     {
         Messages.Add($"{ocorrencia}: {mensagem}");
+        Connections.Add(forConnectionId);
         return Task.CompletedTask;
     }
 }

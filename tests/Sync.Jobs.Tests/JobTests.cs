@@ -110,6 +110,36 @@ public class JobTests
         Assert.Null(dto.JsonValue);
     }
 
+    [Fact]
+    public async Task AnalitycsHub_MetasBlocks_SalesTotalsSentToTheNotifyConnections()
+    {
+        VendasDasLojas();
+        erp.Execute($"""
+            INSERT INTO tiposaida (id, descricao, tipo, adicionavenda) VALUES (1, 'DEVOLUCAO DE VENDA', 'S', false), (2, 'VENDA POR NOTA', 'S', true);
+            INSERT INTO entradasaidatipodevolucaovenda (id_tiposaida) VALUES (1);
+            INSERT INTO notasaida (id, id_loja, id_tiposaida, id_situacaonotasaida, id_situacaonfe, numeronota, datasaida, valortotal) VALUES (1, 1, 1, 1, 1, 1, '{Hoje:yyyy-MM-dd}', 20), (2, 2, 2, 1, 1, 2, '{Hoje:yyyy-MM-dd}', 30);
+            INSERT INTO notasaidaitem (id_notasaida, id_produto, id_tiposaida, quantidade, qtdembalagem, valortotal) VALUES (1, 1, 1, 2, 1, 20), (2, 1, 2, 3, 1, 30);
+            """);
+        var filter = LojaFilter(exibirPerda: false);
+        (filter.MetasVenda, filter.MetasVendaDia, filter.MetasConsumo, filter.MetasReceberVerba) = (true, true, true, true);
+        (filter.ConnectionIdNotifyProgresso, filter.ConnectionIdNotifyDetalhes, filter.ConnectionIdNotifyFimFetch) = ("progresso", "detalhes", "fim");
+
+        var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
+        // Margin (sale - cost) of the period's sales rows: (100 - 60) + (100 - 60) + (50 - 30).
+        Assert.Equal(100m, dto.MetasVenda.VlrCmVenLiq);
+        Assert.Equal(100m, dto.MetasVenda.AtingidoPercentual);
+        // The day's net sale: sales 250, plus the sale by invoice 30, less the return 20; 2 coupons.
+        Assert.Equal(260m, dto.MetasVendaDia.VlrCmVenLiq);
+        Assert.Equal(2, dto.MetasVendaDia.Cupon);
+        Assert.True(dto.IsSuccess, dto.Message);
+        // Four blocks of 5 of the 66 steps (no aggregation flags), each to progress and details, then the end.
+        Assert.Equal(["progresso", "detalhes", "progresso", "detalhes", "progresso", "detalhes", "progresso", "detalhes", "progresso", "fim"], progress.Connections.Take(10));
+        Assert.Equal(["BlocoCompleto: 5/66", "BlocoCompleto: 10/66", "BlocoCompleto: 15/66", "BlocoCompleto: 20/66", "AllFacthDone: 66/66"], progress.Messages.Where((_, i) => i < 10 && i % 2 == 0));
+        var fim = JsonSerializer.Deserialize<AnalyticsDTO>(progress.Messages[9]["AllFacthDone: ".Length..])!;
+        Assert.Equal(260m, fim.MetasVendaDia.VlrCmVenLiq);
+    }
+
     private void FluxoDaLoja() => erp.Execute(Cadastro + $"""
         INSERT INTO banco (id, descricao) VALUES (1, 'BANCO');
         INSERT INTO contacorrente (id, id_loja, id_banco, agencia, conta) VALUES (1, 1, 1, '1', '100'), (2, 2, 1, '1', '200');

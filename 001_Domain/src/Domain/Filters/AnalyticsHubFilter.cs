@@ -72,5 +72,58 @@ namespace Pelrifen.Domain.Filters
         public DateTime DataInicial { get; set; }
 
         public DateTime DataFinal { get; set; }
+
+        /// <summary>
+        /// Dashboard blocks (AnalyticsAppService.GetReports): each Metas flag runs one block, the
+        /// Agregada/ItemCategoria/ItemSubCategoria flags pick its detail. MetasPorLoja gives one row per
+        /// store, limited to Loja_Id when that is not empty; the ConnectionIdNotify* ids get the blocks.
+        /// </summary>
+        public bool MetasVenda { get; set; }
+        public bool MetasVendaAgregada { get; set; }
+        public bool MetasVendaAgregadaItemCategoria { get; set; }
+        public bool MetasVendaAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasVendaHora { get; set; }
+        public bool MetasVendaDia { get; set; }
+        public bool MetasVendaDiaPorCategoria { get; set; }
+        public bool MetasVendaDiaPorCategoriaSubCategoria { get; set; }
+        public bool MetasEstoque { get; set; }
+        public bool MetasEstoqueAgregada { get; set; }
+        public bool MetasEstoqueAgregadaItemCategoria { get; set; }
+        public bool MetasEstoqueAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasEntrada { get; set; }
+        public bool MetasEntradaAgregada { get; set; }
+        public bool MetasEntradaAgregadaItemCategoria { get; set; }
+        public bool MetasEntradaAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasSaida { get; set; }
+        public bool MetasSaidaAgregada { get; set; }
+        public bool MetasSaidaAgregadaItemCategoria { get; set; }
+        public bool MetasSaidaAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasPerda { get; set; }
+        public bool MetasPerdaAgregada { get; set; }
+        public bool MetasPerdaAgregadaItemCategoria { get; set; }
+        public bool MetasPerdaAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasQuebra { get; set; }
+        public bool MetasQuebraAgregada { get; set; }
+        public bool MetasQuebraAgregadaItemCategoria { get; set; }
+        public bool MetasPedidoCompra { get; set; }
+        public bool MetasPedidoCompraAgregada { get; set; }
+        public bool MetasOferta { get; set; }
+        public bool MetasOfertaAgregada { get; set; }
+        public bool MetasConsumo { get; set; }
+        public bool MetasConsumoAgregada { get; set; }
+        public bool MetasConsumoAgregadaItemCategoria { get; set; }
+        public bool MetasConsumoAgregadaItemCategoriaItemSubCategoria { get; set; }
+        public bool MetasReceberVerba { get; set; }
+        public bool MetasReceberVerbaAgregada { get; set; }
+        public bool MetasReceberAgregada { get; set; }
+        public bool MetasReceberAgregadaItemCategoria { get; set; }
+        public bool MetasPagarFornecedor { get; set; }
+        public bool MetasPagarAgregada { get; set; }
+        public bool MetasPagarAgregadaItemCategoria { get; set; }
+        public bool MetasPorLoja { get; set; }
+        public List<int> Loja_Id { get; set; }
+        public string ConnectionIdNotifyDetalhes { get; set; }
+        public string ConnectionIdNotifyFimFetch { get; set; }
+        public string ConnectionIdNotifyProgresso { get; set; }
     }   
 }

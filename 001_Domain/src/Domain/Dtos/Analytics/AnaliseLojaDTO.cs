@@ -210,4 +210,24 @@ public class AnaliseLojaDTO
     /// </summary>
     public double ConsumoPercentualDiferenca => ConsumoAnterior != 0 ? (double)(ConsumoDiferenca / ConsumoAnterior) : ConsumoDiferenca > 0 ? 1 : 0;
     public string ConsumoResultadoDiferenca => ConsumoPercentualDiferenca == 0 ? "i-analytics-nenhum" : ConsumoPercentualDiferenca < 0 ? "i-analytics-abaixo-positivo" : "i-analytics-acima-negativo";
+
+    /// <summary>
+    /// Store rows of the Metas blocks (AnalyticsAppService.GetReports with MetasPorLoja).
+    /// </summary>
+    public string LojaApelido { get; set; }
+    public decimal VendaLiquida { get; set; }
+    public decimal VlrCmvPrvVenLiq { get; set; }
+    public decimal VlrCmVenLiq { get; set; }
+    public decimal PercentualCmvCmv { get; set; }
+    public int Cupon { get; set; }
+    public decimal ValorEstoqueAntes { get; set; }
+    public decimal TotalEstoque { get; set; }
+    public decimal TotalDiasEstoque { get; set; }
+    public decimal ValorEstoqueAtual { get; set; }
+    public decimal PrecisaoPercentual { get; set; }
+    public decimal Valor { get; set; }
+    public decimal ValorEntrada { get; set; }
+    public decimal ValorEstoqueInicial { get; set; }
+    public decimal ValorEstoqueFinal { get; set; }
+    public decimal PercentualMediaEntrada { get; set; }
 }

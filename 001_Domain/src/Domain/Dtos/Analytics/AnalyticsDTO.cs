@@ -19,4 +19,18 @@ public class AnalyticsDTO
     /// Result carried as JSON text; left null when absent.
     /// </summary>
     public string? JsonValue { get; set; }
+
+    /// <summary>
+    /// Dashboard blocks, each filled only when its Metas flag is set on the filter.
+    /// </summary>
+    public MetasVendaDTO MetasVenda { get; set; }
+    public List<VendaCustoDTO> MetasVendaHora { get; set; }
+    public MetasVendaDTO MetasVendaDia { get; set; }
+    public MetasEstoqueDTO MetasEstoque { get; set; }
+    public MetasConsumoDTO MetasConsumo { get; set; }
+    public MetasVendaDTO MetasReceberVerba { get; set; }
+    public MetasEntradasSaidasDTO MetasEntrada { get; set; }
+    public MetasEntradasSaidasDTO MetasSaida { get; set; }
+    public MetasPerdaQuebraDTO MetasPerda { get; set; }
+    public MetasPerdaQuebraDTO MetasQuebra { get; set; }
 }

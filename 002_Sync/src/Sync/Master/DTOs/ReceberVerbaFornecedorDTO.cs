@@ -7,5 +7,8 @@ namespace Sync.Master.DTOs
     {
         public int FornecedorId { get; set; }
         public decimal Valor { get; set; }
+        public int Id_Loja { get; set; }
+        public string LojaApelido { get; set; }
+        public string Fin_CodigoTipoConta { get; set; }
     }
 }

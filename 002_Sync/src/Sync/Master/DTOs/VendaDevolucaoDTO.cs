@@ -7,5 +7,9 @@ namespace Sync.Master.DTOs
     {
         public int Id_Loja { get; set; }
         public decimal Valor { get; set; }
+        public int ProdutoId { get; set; }
+        public decimal QuantidadeDevolvida { get; set; }
+        public decimal ValorTotal { get; set; }
+        public decimal CustoComImposto { get; set; }
     }
 }

@@ -7,5 +7,10 @@ namespace Sync.Master.DTOs.Analytics
     {
         public int Id_Loja { get; set; }
         public decimal Valor { get; set; }
+        public string LojaApelido { get; set; }
+        public int ProdutoId { get; set; }
+        public int MercadologicoId { get; set; }
+        public decimal Quantidade { get; set; }
+        public string Motivo { get; set; }
     }
 }

@@ -10,5 +10,8 @@ namespace Sync.Master.DTOs.Analytics
         public decimal SaldoEstoque { get; set; }
         public decimal SaldoTroca { get; set; }
         public decimal QuantidadeVendaMedia { get; set; }
+        public string LojaApelido { get; set; }
+        public int ProdutoId { get; set; }
+        public int MercadologicoId { get; set; }
     }
 }

@@ -9,5 +9,11 @@ namespace Sync.Master.DTOs.Analytics
         public int Id_Produto { get; set; }
         public decimal ValorEntrada { get; set; }
         public decimal CustoComImposto { get; set; }
+        public string LojaApelido { get; set; }
+        public int ProdutoId { get; set; }
+        public int MercadologicoId { get; set; }
+        public string RelatorioConta { get; set; }
+        public decimal ValorEstoqueInicial { get; set; }
+        public decimal ValorEstoqueFinal { get; set; }
     }
 }

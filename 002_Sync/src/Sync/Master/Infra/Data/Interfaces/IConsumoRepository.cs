@@ -101,4 +101,9 @@ public interface IConsumoRepository
         int? mercadologico5 = null,
         int nivel = 0
     );
+
+    /// <summary>
+    /// Internal use per store, product and type for AnalyticsAppService.GetReports.
+    /// </summary>
+    List<EstoqueConsumoDTO> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
 }

@@ -1,6 +1,7 @@
 using Pelrifen.Domain.Dtos.Analytics;
 using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
+using NotaEntradaCustoDTO = Sync.Master.DTOs.Analytics.NotaEntradaCustoDTO;
 using System.Collections.ObjectModel;
 
 namespace Sync.Master.Infra.Data.Interfaces
@@ -70,5 +71,10 @@ namespace Sync.Master.Infra.Data.Interfaces
         /// Returns a single int for the stores and period given.
         /// </summary>
         Task<int> BuscarLeadTime(List<int> lojasId, DateTime dataInicial, DateTime dataFinal);
+
+        /// <summary>
+        /// Goods in per store, product and entry type, with stock values, for AnalyticsAppService.GetReports.
+        /// </summary>
+        Task<List<NotaEntradaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

@@ -38,5 +38,10 @@ namespace Sync.Master.Infra.Data.Interfaces
         Task<Collection<NotaSaidaCustoDTO>> BuscarDevolucaoFornecedorPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0);
 
         Task<Collection<NotaSaidaCustoDTO>> BuscarDevolucaoProdutoPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0);
+
+        /// <summary>
+        /// Goods out per store, product and exit type, with stock values, for AnalyticsAppService.GetReports.
+        /// </summary>
+        Task<List<NotaSaidaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

@@ -8,5 +8,10 @@ namespace Sync.Master.Infra.Data.Interfaces
     public interface IOfertaRepository
     {
         Task<List<OfertaDTO>> BuscarPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal);
+
+        /// <summary>
+        /// Offers of AnalyticsAppService.GetReports.
+        /// </summary>
+        Task<List<OfertaDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

@@ -33,5 +33,10 @@ namespace Sync.Master.Infra.Data.Interfaces
         Task<Collection<EstoqueQuebraGrupoDTO>> BuscarValorGrupoMercadologicoPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0, int tipoExibicao = 0);
 
         Task<Collection<EstoqueQuebraTipoMotivoDTO>> BuscarValorGrupoTipoMotivoPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0);
+
+        /// <summary>
+        /// Breakage per store, product and reason for AnalyticsAppService.GetReports.
+        /// </summary>
+        Task<List<EstoqueQuebraDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

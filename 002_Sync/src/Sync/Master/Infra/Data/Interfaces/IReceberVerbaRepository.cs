@@ -14,5 +14,10 @@ namespace Sync.Master.Infra.Data.Interfaces
         /// Grouped by supplier and filtered by a list of store ids rather than a single store.
         /// </summary>
         Task<List<ReceberVerbaFornecedorDTO>> BuscarVerbaRecebidaFornecedorPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal);
+
+        /// <summary>
+        /// Supplier rebates of AnalyticsAppService.GetReports.
+        /// </summary>
+        List<ReceberVerbaFornecedorDTO> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

@@ -46,5 +46,11 @@ namespace Sync.Master.Infra.Data.Interfaces
         /// </summary>
         Task<List<VendaPdvOfertaCupomDTO>> BuscarProdutoCupomPor(List<int> id_lojas, int id_produto, DateTime dataInicial, DateTime dataFinal, int top);
         #endregion RELATORIOS
+
+        /// <summary>
+        /// Analytics rows of AnalyticsAppService.GetReports: coupons per store, and the products sold in coupons with an offer.
+        /// </summary>
+        Task<List<VendaCupomDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
+        Task<List<VendaPdvOfertaCupomDTO>> GetListOfertaCupomAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

@@ -51,5 +51,14 @@ namespace Sync.Master.Infra.Data.Interfaces
         Task<Collection<Sync.Master.DTOs.VendaDevolucaoDTO>> BuscarVendaDevolucaoPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0);
         Task<List<VendaOfertaDTO>> BuscarOfertaPor(List<int> lojasId, DateTime dataInicial, DateTime dataFinal, int? mercadologico1 = null, int? mercadologico2 = null, int? mercadologico3 = null, int? mercadologico4 = null, int? mercadologico5 = null, int nivel = 0);
         #endregion Analytics
+
+        /// <summary>
+        /// Analytics rows of AnalyticsAppService.GetReports: sales per store, product and day (with coupons), sales adjustments, sales per hour, returns (negative values) and stock per product.
+        /// </summary>
+        Task<List<Pelrifen.Domain.Dtos.Analytics.VendaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
+        List<Pelrifen.Domain.Dtos.Analytics.VendaCustoDTO> GetListAcertoAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
+        Task<List<Pelrifen.Domain.Dtos.Analytics.VendaCustoDTO>> GetListHoraAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
+        List<VendaDevolucaoDTO> GetListDevolucaoAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
+        Task<List<EstoqueDTO>> GetListEstoqueAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter);
     }
 }

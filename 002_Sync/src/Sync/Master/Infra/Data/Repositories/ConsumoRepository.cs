@@ -626,5 +626,28 @@ namespace Sync.Master.Infra.Data.Repositories
                 .Select(x => x.Value)
                 .ToArray();
         }
+
+        /// <summary>
+        /// Internal use at cost per store, product and type (tipoconsumo) in the period, for
+        /// AnalyticsAppService.GetReports.
+        /// </summary>
+        public List<EstoqueConsumoDTO> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<EstoqueConsumoDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT c.id_loja, l.descricao, c.id_produto, COALESCE(p.mercadologico1, 0), COALESCE(t.descricao, ''), COALESCE(SUM(c.quantidade), 0), COALESCE(SUM(c.custocomimposto * c.quantidade), 0)
+                FROM public.consumo c INNER JOIN public.loja l ON l.id = c.id_loja INNER JOIN public.produto p ON p.id = c.id_produto LEFT JOIN public.tipoconsumo t ON t.id = c.id_tipoconsumo
+                WHERE c.id_loja = ANY(@lojasId) AND c.data BETWEEN @dataInicial AND @dataFinal
+                GROUP BY c.id_loja, l.descricao, c.id_produto, p.mercadologico1, t.descricao", conn);
+            cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+            cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+            cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new EstoqueConsumoDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), ProdutoId = dr.GetInt32(2), MercadologicoId = dr.GetInt32(3), Motivo = dr.GetString(4), Quantidade = dr.GetDecimal(5), Valor = dr.GetDecimal(6) });
+            return lista;
+        }
     }
 }

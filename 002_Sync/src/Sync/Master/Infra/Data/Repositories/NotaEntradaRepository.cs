@@ -5,6 +5,7 @@ using Npgsql;
 using NpgsqlTypes;
 using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
+using NotaEntradaCustoDTO = Sync.Master.DTOs.Analytics.NotaEntradaCustoDTO;
 using Sync.Master.Infra.Data.Configurations;
 using Sync.Master.Infra.Data.Interfaces;
 
@@ -1240,6 +1241,32 @@ namespace Sync.Master.Infra.Data.Repositories
             cmd.Parameters.AddWithValue("mercadologico3", NpgsqlDbType.Integer, (object)mercadologico3 ?? DBNull.Value);
             cmd.Parameters.AddWithValue("mercadologico4", NpgsqlDbType.Integer, (object)mercadologico4 ?? DBNull.Value);
             cmd.Parameters.AddWithValue("mercadologico5", NpgsqlDbType.Integer, (object)mercadologico5 ?? DBNull.Value);
+        }
+
+        /// <summary>
+        /// Goods in per store, product and entry type (RelatorioConta) in the period, with the
+        /// product's stock value at cost on the first and last day, for AnalyticsAppService.GetReports.
+        /// </summary>
+        public Task<List<NotaEntradaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<NotaEntradaCustoDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT n.id_loja, l.descricao, i.id_produto, COALESCE(p.mercadologico1, 0), COALESCE(t.descricao, ''), COALESCE(SUM(i.valortotalfinal), 0), COALESCE(SUM(i.custocomimposto * i.quantidade), 0),
+                    COALESCE((SELECT SUM(e.estoque * e.custocomimposto) FROM public.estoque e WHERE e.id_loja = n.id_loja AND e.id_produto = i.id_produto AND e.data = @dataInicial), 0),
+                    COALESCE((SELECT SUM(e.estoque * e.custocomimposto) FROM public.estoque e WHERE e.id_loja = n.id_loja AND e.id_produto = i.id_produto AND e.data = @dataFinal), 0)
+                FROM public.notaentrada n INNER JOIN public.notaentradaitem i ON i.id_notaentrada = n.id INNER JOIN public.loja l ON l.id = n.id_loja
+                INNER JOIN public.produto p ON p.id = i.id_produto LEFT JOIN public.tipoentrada t ON t.id = i.id_tipoentrada
+                WHERE n.id_loja = ANY(@lojasId) AND n.dataentrada BETWEEN @dataInicial AND @dataFinal AND n.id_situacaonotaentrada = 1 AND i.id_tipoentrada IN (SELECT id_tipoentrada FROM public.entradasaidatipoentrada)
+                GROUP BY n.id_loja, l.descricao, i.id_produto, p.mercadologico1, t.descricao", conn);
+            cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+            cmd.Parameters.AddWithValue("dataInicial", NpgsqlDbType.Date, filter.DataInicial.Date);
+            cmd.Parameters.AddWithValue("dataFinal", NpgsqlDbType.Date, filter.DataFinal.Date);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new NotaEntradaCustoDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), Id_Produto = dr.GetInt32(2), ProdutoId = dr.GetInt32(2), MercadologicoId = dr.GetInt32(3), RelatorioConta = dr.GetString(4), ValorEntrada = dr.GetDecimal(5), CustoComImposto = dr.GetDecimal(6), ValorEstoqueInicial = dr.GetDecimal(7), ValorEstoqueFinal = dr.GetDecimal(8) });
+            return Task.FromResult(lista);
         }
     }
 }

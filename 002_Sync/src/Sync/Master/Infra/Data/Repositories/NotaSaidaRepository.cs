@@ -523,5 +523,31 @@ namespace Sync.Master.Infra.Data.Repositories
                 throw new Exception(ex.Message);
             }
         }
+
+        /// <summary>
+        /// Goods out per store, product and exit type (RelatorioConta) in the period, with the
+        /// product's stock value at cost on the first and last day, for AnalyticsAppService.GetReports.
+        /// </summary>
+        public Task<List<NotaSaidaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<NotaSaidaCustoDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT ns.id_loja, l.descricao, nsi.id_produto, COALESCE(p.mercadologico1, 0), COALESCE(t.descricao, ''), COALESCE(SUM(nsi.valortotal), 0),
+                    COALESCE((SELECT SUM(e.estoque * e.custocomimposto) FROM public.estoque e WHERE e.id_loja = ns.id_loja AND e.id_produto = nsi.id_produto AND e.data = @dataInicial), 0),
+                    COALESCE((SELECT SUM(e.estoque * e.custocomimposto) FROM public.estoque e WHERE e.id_loja = ns.id_loja AND e.id_produto = nsi.id_produto AND e.data = @dataFinal), 0)
+                FROM public.notasaida ns INNER JOIN public.notasaidaitem nsi ON nsi.id_notasaida = ns.id INNER JOIN public.loja l ON l.id = ns.id_loja
+                INNER JOIN public.produto p ON p.id = nsi.id_produto LEFT JOIN public.tiposaida t ON t.id = nsi.id_tiposaida
+                WHERE ns.id_loja = ANY(@lojasId) AND ns.datasaida BETWEEN @dataInicial AND @dataFinal AND ns.id_situacaonotasaida = 1 AND ns.id_situacaonfe = 1 AND nsi.id_tiposaida IN (SELECT id_tiposaida FROM public.entradasaidatiposaida)
+                GROUP BY ns.id_loja, l.descricao, nsi.id_produto, p.mercadologico1, t.descricao", conn);
+            cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+            cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+            cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new NotaSaidaCustoDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), Id_Produto = dr.GetInt32(2), ProdutoId = dr.GetInt32(2), MercadologicoId = dr.GetInt32(3), RelatorioConta = dr.GetString(4), ValorSaida = dr.GetDecimal(5), ValorEstoqueInicial = dr.GetDecimal(6), ValorEstoqueFinal = dr.GetDecimal(7) });
+            return Task.FromResult(lista);
+        }
     }
 }

@@ -57,4 +57,9 @@ public class OfertaRepository : RepositoryBase, IOfertaRepository
             throw new Exception(ex.Message);
         }
     }
+
+    /// <summary>
+    /// The offers block of AnalyticsAppService.GetReports: the offers of filter.LojasId in the period.
+    /// </summary>
+    public Task<List<OfertaDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter) => BuscarPor(filter.LojasId ?? [], filter.DataInicial, filter.DataFinal);
 }

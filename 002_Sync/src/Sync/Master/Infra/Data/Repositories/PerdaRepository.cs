@@ -608,5 +608,29 @@ namespace Sync.Master.Infra.Data.Repositories
         }
 
         #endregion Inteligência no Estoque Perda Valorizada
+
+        /// <summary>
+        /// Losses at cost per store, product and reason in the period, with the product's supplier,
+        /// for AnalyticsAppService.GetReports; Tipo is the reason's id.
+        /// </summary>
+        public Task<List<EstoquePerdaDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<EstoquePerdaDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT e.id_loja, l.descricao, e.id_produto, COALESCE(p.descricaocompleta, ''), COALESCE(f.id, 0), COALESCE(f.razaosocial, ''), COALESCE(e.id_tipomotivoperda::text, ''), COALESCE(t.descricao, ''), COALESCE(SUM(e.custocomimposto * e.quantidade), 0)
+                FROM public.perda e INNER JOIN public.loja l ON l.id = e.id_loja INNER JOIN public.produto p ON p.id = e.id_produto
+                LEFT JOIN public.fornecedor f ON f.id = p.id_fornecedorfabricante LEFT JOIN public.tipomotivoperda t ON t.id = e.id_tipomotivoperda
+                WHERE e.id_loja = ANY(@lojasId) AND e.data BETWEEN @dataInicial AND @dataFinal
+                GROUP BY e.id_loja, l.descricao, e.id_produto, p.descricaocompleta, f.id, f.razaosocial, e.id_tipomotivoperda, t.descricao", conn);
+            cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+            cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+            cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new EstoquePerdaDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), ProdutoId = dr.GetInt32(2), DescricaoProduto = dr.GetString(3), FornecedorCodigo = dr.GetInt32(4), FornecedorNome = dr.GetString(5), Tipo = dr.GetString(6), Motivo = dr.GetString(7), Valor = dr.GetDecimal(8) });
+            return Task.FromResult(lista);
+        }
     }
 }

@@ -585,5 +585,29 @@ namespace Sync.Master.Infra.Data.Repositories
             // reason is excluded.
             return values.ToArray();
         }
+
+        /// <summary>
+        /// Breakage at cost per store, product and reason in the period, with the product's supplier,
+        /// for AnalyticsAppService.GetReports.
+        /// </summary>
+        public Task<List<EstoqueQuebraDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<EstoqueQuebraDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT q.id_loja, l.descricao, q.id_produto, COALESCE(p.descricaocompleta, ''), COALESCE(f.id, 0), COALESCE(f.razaosocial, ''), COALESCE(t.descricao, ''), COALESCE(SUM(q.custocomimposto * q.quantidade), 0)
+                FROM public.quebra q INNER JOIN public.loja l ON l.id = q.id_loja INNER JOIN public.produto p ON p.id = q.id_produto
+                LEFT JOIN public.fornecedor f ON f.id = p.id_fornecedorfabricante LEFT JOIN public.tipomotivoquebra t ON t.id = q.id_tipomotivoquebra
+                WHERE q.id_loja = ANY(@lojasId) AND q.data BETWEEN @dataInicial AND @dataFinal
+                GROUP BY q.id_loja, l.descricao, q.id_produto, p.descricaocompleta, f.id, f.razaosocial, t.descricao", conn);
+            cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+            cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+            cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new EstoqueQuebraDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), ProdutoId = dr.GetInt32(2), DescricaoProduto = dr.GetString(3), FornecedorCodigo = dr.GetInt32(4), FornecedorNome = dr.GetString(5), Motivo = dr.GetString(6), Valor = dr.GetDecimal(7) });
+            return Task.FromResult(lista);
+        }
     }
 }

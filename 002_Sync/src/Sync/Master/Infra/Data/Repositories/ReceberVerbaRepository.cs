@@ -274,4 +274,28 @@ public class ReceberVerbaRepository : RepositoryBase, IReceberVerbaRepository
             throw new Exception($"{ex.Message}");
         }
     }
+
+    /// <summary>
+    /// Supplier rebates (receberverba) issued in the period per store, for AnalyticsAppService.GetReports.
+    /// Fin_CodigoTipoConta tells how a rebate is settled: "cx" received (a paid item), "abatimento"
+    /// deducted from the supplier, otherwise "aberto".
+    /// </summary>
+    public List<ReceberVerbaFornecedorDTO> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+    {
+        var lista = new List<ReceberVerbaFornecedorDTO>();
+        using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+        conn.Open();
+        using var cmd = new NpgsqlCommand(
+            @"SELECT r.id_loja, l.descricao, COALESCE(r.id_fornecedor, 0), COALESCE(r.valor, 0),
+                CASE WHEN EXISTS (SELECT 1 FROM public.receberverbaitem i WHERE i.id_receberverba = r.id AND i.datapagamento IS NOT NULL) THEN 'cx' WHEN r.valorabatimento > 0 THEN 'abatimento' ELSE 'aberto' END
+            FROM public.receberverba r INNER JOIN public.loja l ON l.id = r.id_loja
+            WHERE r.id_loja = ANY(@lojasId) AND r.dataemissao BETWEEN @dataInicial AND @dataFinal", conn);
+        cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+        cmd.Parameters.AddWithValue("dataInicial", NpgsqlDbType.Date, filter.DataInicial.Date);
+        cmd.Parameters.AddWithValue("dataFinal", NpgsqlDbType.Date, filter.DataFinal.Date);
+        using var dr = cmd.ExecuteReader();
+        while (dr.Read())
+            lista.Add(new ReceberVerbaFornecedorDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), FornecedorId = dr.GetInt32(2), Valor = dr.GetDecimal(3), Fin_CodigoTipoConta = dr.GetString(4) });
+        return lista;
+    }
 }

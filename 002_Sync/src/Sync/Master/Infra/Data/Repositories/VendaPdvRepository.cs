@@ -646,4 +646,51 @@ public class VendaPdvRepository : RepositoryBase, IVendaPdvRepository
             throw new Exception(e.Message);
         }
     }
+
+    #region Analytics (AnalyticsAppService.GetReports)
+
+    /// <summary>
+    /// Non-cancelled POS coupons per store of filter.LojasId in the period (ProdutoId 0).
+    /// </summary>
+    public Task<List<VendaCupomDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+    {
+        var lista = new List<VendaCupomDTO>();
+        using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+        conn.Open();
+        using var cmd = new NpgsqlCommand("SELECT c.id_loja, COUNT(DISTINCT c.id)::int FROM pdv.venda c WHERE c.id_loja = ANY(@lojasId) AND c.data::date BETWEEN @dataInicial AND @dataFinal AND c.cancelado = False GROUP BY c.id_loja", conn);
+        cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+        cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+        cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+        using var dr = cmd.ExecuteReader();
+        while (dr.Read())
+            lista.Add(new VendaCupomDTO { Id_Loja = dr.GetInt32(0), QuantidadeCupom = dr.GetInt32(1) });
+        return Task.FromResult(lista);
+    }
+
+    /// <summary>
+    /// Products sold in the POS coupons that held an item on offer, most frequent first (at most
+    /// filter.TopLista rows; 0 for all): MaisVendido is the number of such coupons.
+    /// </summary>
+    public Task<List<VendaPdvOfertaCupomDTO>> GetListOfertaCupomAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+    {
+        var lista = new List<VendaPdvOfertaCupomDTO>();
+        using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+        conn.Open();
+        using var cmd = new NpgsqlCommand(
+            @"SELECT i.id_produto, p.descricaocompleta, BOOL_OR(i.oferta), COALESCE(SUM(i.valortotal), 0), COALESCE(SUM(i.quantidade * i.custocomimposto), 0), COUNT(DISTINCT i.id_venda)::int
+            FROM pdv.vendaitem i INNER JOIN pdv.venda c ON c.id = i.id_venda INNER JOIN public.produto p ON p.id = i.id_produto
+            WHERE c.id_loja = ANY(@lojasId) AND c.data::date BETWEEN @dataInicial AND @dataFinal AND c.cancelado = False AND i.cancelado = False
+            AND i.id_venda IN (SELECT o.id_venda FROM pdv.vendaitem o WHERE o.oferta = True AND o.cancelado = False)
+            GROUP BY i.id_produto, p.descricaocompleta ORDER BY 6 DESC, 1 LIMIT NULLIF(@top, 0)", conn);
+        cmd.Parameters.AddWithValue("lojasId", (filter.LojasId ?? []).ToArray());
+        cmd.Parameters.AddWithValue("dataInicial", NpgsqlTypes.NpgsqlDbType.Date, filter.DataInicial.Date);
+        cmd.Parameters.AddWithValue("dataFinal", NpgsqlTypes.NpgsqlDbType.Date, filter.DataFinal.Date);
+        cmd.Parameters.AddWithValue("top", filter.TopLista);
+        using var dr = cmd.ExecuteReader();
+        while (dr.Read())
+            lista.Add(new VendaPdvOfertaCupomDTO { Id_Produto = dr.GetInt32(0), Produto = dr.GetString(1), Oferta = dr.GetBoolean(2), VendaLiquida = dr.GetDecimal(3), CustoComImposto = dr.GetDecimal(4), MaisVendido = dr.GetInt32(5) });
+        return Task.FromResult(lista);
+    }
+
+    #endregion
 }

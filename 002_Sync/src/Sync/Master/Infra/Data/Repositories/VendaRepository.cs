@@ -3,6 +3,8 @@ using Npgsql;
 using NpgsqlTypes;
 using Sync.Master.DTOs;
 using Sync.Master.DTOs.Analytics;
+using VendaCustoDTO = Sync.Master.DTOs.Analytics.VendaCustoDTO;
+using EstoqueDTO = Sync.Master.DTOs.Analytics.EstoqueDTO;
 using Sync.Master.Infra.Data.Configurations;
 using Sync.Master.Infra.Data.Interfaces;
 using System;
@@ -1371,5 +1373,114 @@ namespace Sync.Master.Infra.Data.Repositories
             npgsqlCommand.Parameters.AddWithValue("mercadologico5", (object)mercadologico5 ?? DBNull.Value);
         }
 
+
+        #region Analytics (AnalyticsAppService.GetReports)
+
+        /// <summary>
+        /// Sales per store, product and day of filter.LojasId in the period, with the POS coupons
+        /// that held the product that day.
+        /// </summary>
+        public Task<List<Domain.Dtos.Analytics.VendaCustoDTO>> GetListAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            return Task.FromResult(ListarVendaCustoAnalytics(filter,
+                @"SELECT v.id_loja, l.descricao, v.id_produto, v.data, p.mercadologico1, COALESCE(SUM(v.quantidade), 0), COALESCE(SUM(v.valortotal), 0), COALESCE(SUM(v.custocomimposto * v.quantidade), 0), COUNT(DISTINCT v.data)::int,
+                    (SELECT COUNT(DISTINCT c.id) FROM pdv.venda c INNER JOIN pdv.vendaitem ci ON ci.id_venda = c.id WHERE c.id_loja = v.id_loja AND ci.id_produto = v.id_produto AND c.data::date = v.data AND c.cancelado = False AND ci.cancelado = False)::int
+                FROM public.venda v INNER JOIN public.loja l ON l.id = v.id_loja INNER JOIN public.produto p ON p.id = v.id_produto
+                WHERE v.id_loja = ANY(@lojasId) AND v.data BETWEEN @dataInicial AND @dataFinal
+                GROUP BY v.id_loja, l.descricao, v.id_produto, v.data, p.mercadologico1"));
+        }
+
+        /// <summary>
+        /// Sales adjustments: items of valid outgoing invoices whose exit type adds to sales
+        /// (tiposaida.adicionavenda), per store, product and day, at the store's product cost.
+        /// </summary>
+        public List<Domain.Dtos.Analytics.VendaCustoDTO> GetListAcertoAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            return ListarVendaCustoAnalytics(filter,
+                @"SELECT ns.id_loja, l.descricao, nsi.id_produto, ns.datasaida, p.mercadologico1, COALESCE(SUM(nsi.quantidade), 0), COALESCE(SUM(nsi.valortotal), 0), COALESCE(SUM(pc.custocomimposto * nsi.quantidade), 0), COUNT(DISTINCT ns.datasaida)::int, 0
+                FROM public.notasaidaitem nsi INNER JOIN public.notasaida ns ON ns.id = nsi.id_notasaida INNER JOIN public.tiposaida ts ON ts.id = nsi.id_tiposaida
+                INNER JOIN public.loja l ON l.id = ns.id_loja INNER JOIN public.produto p ON p.id = nsi.id_produto LEFT JOIN public.produtocomplemento pc ON pc.id_loja = ns.id_loja AND pc.id_produto = nsi.id_produto
+                WHERE ts.adicionavenda = True AND ns.id_situacaonotasaida = 1 AND ns.id_situacaonfe = 1 AND ns.id_loja = ANY(@lojasId) AND ns.datasaida BETWEEN @dataInicial AND @dataFinal
+                GROUP BY ns.id_loja, l.descricao, nsi.id_produto, ns.datasaida, p.mercadologico1");
+        }
+
+        /// <summary>
+        /// POS sales per store and hour (DataMovto is the day plus the hour the coupon ended), with
+        /// the coupons of that hour.
+        /// </summary>
+        public Task<List<Domain.Dtos.Analytics.VendaCustoDTO>> GetListHoraAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            return Task.FromResult(ListarVendaCustoAnalytics(filter,
+                @"SELECT c.id_loja, l.descricao, 0, DATE_TRUNC('hour', c.data::date + c.horatermino), NULL::int, COALESCE(SUM(ci.quantidade), 0), COALESCE(SUM(ci.valortotal), 0), COALESCE(SUM(ci.custocomimposto * ci.quantidade), 0), COUNT(DISTINCT c.data::date)::int, COUNT(DISTINCT c.id)::int
+                FROM pdv.venda c INNER JOIN pdv.vendaitem ci ON ci.id_venda = c.id INNER JOIN public.loja l ON l.id = c.id_loja
+                WHERE c.id_loja = ANY(@lojasId) AND c.data::date BETWEEN @dataInicial AND @dataFinal AND c.horatermino IS NOT NULL AND c.cancelado = False AND ci.cancelado = False
+                GROUP BY c.id_loja, l.descricao, DATE_TRUNC('hour', c.data::date + c.horatermino)"));
+        }
+
+        /// <summary>
+        /// Sales returns per store and product (the exit types in entradasaidatipodevolucaovenda, as
+        /// BuscarVendaDevolucaoPor). ValorTotal and CustoComImposto come negative, so that adding
+        /// them to the sales nets the returns out; Valor and QuantidadeDevolvida are positive.
+        /// </summary>
+        public List<VendaDevolucaoDTO> GetListDevolucaoAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<VendaDevolucaoDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT ns.id_loja, nsi.id_produto, COALESCE(SUM(nsi.quantidade), 0), COALESCE(SUM(nsi.valortotal), 0), COALESCE(SUM(pc.custocomimposto * nsi.quantidade), 0)
+                FROM public.notasaidaitem nsi INNER JOIN public.notasaida ns ON ns.id = nsi.id_notasaida LEFT JOIN public.produtocomplemento pc ON pc.id_loja = ns.id_loja AND pc.id_produto = nsi.id_produto
+                WHERE ns.id_situacaonotasaida = 1 AND ns.id_situacaonfe = 1 AND nsi.id_tiposaida IN (SELECT id_tiposaida FROM public.entradasaidatipodevolucaovenda) AND ns.id_loja = ANY(@lojasId) AND ns.datasaida BETWEEN @dataInicial AND @dataFinal
+                GROUP BY ns.id_loja, nsi.id_produto", conn);
+            AdicionarParametrosPeriodoLojas(cmd, filter.LojasId ?? [], filter.DataInicial, filter.DataFinal);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new VendaDevolucaoDTO { Id_Loja = dr.GetInt32(0), ProdutoId = dr.GetInt32(1), QuantidadeDevolvida = dr.GetDecimal(2), Valor = dr.GetDecimal(3), ValorTotal = -dr.GetDecimal(3), CustoComImposto = -dr.GetDecimal(4) });
+            return lista;
+        }
+
+        /// <summary>
+        /// Stock at cost per store and product on the period's last day: stock, stock with
+        /// exchanges (troca) and average daily sale, as the EstoqueRepository totals.
+        /// </summary>
+        public Task<List<EstoqueDTO>> GetListEstoqueAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter)
+        {
+            var lista = new List<EstoqueDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(
+                @"SELECT e.id_loja, l.descricao, e.id_produto, COALESCE(p.mercadologico1, 0), COALESCE(ROUND(SUM(e.estoque * e.custocomimposto), 4), 0), COALESCE(ROUND(SUM(e.troca * e.custocomimposto), 4), 0), COALESCE(ROUND(SUM(e.quantidadevendamedia * e.custocomimposto), 4), 0)
+                FROM public.estoque e INNER JOIN public.loja l ON l.id = e.id_loja INNER JOIN public.produto p ON p.id = e.id_produto
+                WHERE e.id_loja = ANY(@lojasId) AND e.data = @dataFinal
+                GROUP BY e.id_loja, l.descricao, e.id_produto, p.mercadologico1", conn);
+            AdicionarParametrosPeriodoLojas(cmd, filter.LojasId ?? [], filter.DataInicial, filter.DataFinal);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new EstoqueDTO { Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), ProdutoId = dr.GetInt32(2), MercadologicoId = dr.GetInt32(3), SaldoEstoque = dr.GetDecimal(4), SaldoTroca = dr.GetDecimal(5), QuantidadeVendaMedia = dr.GetDecimal(6) });
+            return Task.FromResult(lista);
+        }
+
+        /// <summary>
+        /// Runs one of the analytics sales queries, whose columns are: store, store name, product,
+        /// date, category (mercadologico1), quantity, net sale, cost, days sold, coupons.
+        /// </summary>
+        private static List<Domain.Dtos.Analytics.VendaCustoDTO> ListarVendaCustoAnalytics(Pelrifen.Domain.Filters.AnalyticsHubFilter filter, string sql)
+        {
+            var lista = new List<Domain.Dtos.Analytics.VendaCustoDTO>();
+            using var conn = new NpgsqlConnection(AppConnection.ConnectionString);
+            conn.Open();
+            using var cmd = new NpgsqlCommand(sql, conn);
+            AdicionarParametrosPeriodoLojas(cmd, filter.LojasId ?? [], filter.DataInicial, filter.DataFinal);
+            using var dr = cmd.ExecuteReader();
+            while (dr.Read())
+                lista.Add(new Domain.Dtos.Analytics.VendaCustoDTO
+                {
+                    Id_Loja = dr.GetInt32(0), LojaApelido = dr.GetString(1), ProdutoId = dr.GetInt32(2), DataMovto = dr.GetDateTime(3), MercadologicoId = dr.IsDBNull(4) ? null : dr.GetInt32(4),
+                    Quantidade = dr.GetDecimal(5), VendaLiquida = dr.GetDecimal(6), CustoComImposto = dr.GetDecimal(7), QuantidadeDiasVendido = dr.GetInt32(8), QuantidadeCupom = dr.GetInt32(9)
+                });
+            return lista;
+        }
+
+        #endregion
     }
 }
