@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -10,7 +11,7 @@ using System.Collections.ObjectModel;
 using System.Reflection;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.UI.Web.Providers;

@@ -1,4 +1,3 @@
-using Pelrifen.Domain.Simple;
 using Pelrifen.UI.Web.AppServices.Services;
 using Microsoft.AspNetCore.Components;
 

@@ -1,5 +1,4 @@
 using Pelrifen.Domain.Enums;
-using Pelrifen.UI.Web.ApiClients;
 using Pelrifen.UI.Web.AppServices.Services;
 using Microsoft.AspNetCore.Components;
 

@@ -121,7 +121,6 @@ using System.Net.Http.Json;
 #nullable disable
 #nullable restore
 #line 17 "/home/devuser/Pelrifen/src/Pelrifen.UI.Web/_Imports.razor"
-using Pelrifen.Api.Client;
 
 #line default
 #line hidden
@@ -235,7 +234,7 @@ using Syncfusion.Blazor.Grids;
 #line default
 #line hidden
 #nullable disable
-            , 9, (__builder2) => {
+            , 9, true, 10, (__builder2) => {
                 __builder2.OpenComponent<global::Syncfusion.Blazor.Grids.GridPageSettings>(10);
                 // The grid pages the filtered rows 50 at a time.
                 __builder2.AddComponentParameter(11, "PageSize", (

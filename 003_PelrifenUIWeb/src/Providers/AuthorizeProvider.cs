@@ -197,10 +197,10 @@ public class AuthorizeProvider : AuthenticationStateProvider, IAuthorizeProvider
     }
 
     /// <summary>
-    /// Returns (user id, user group id, email, whole hours left); all zeros and null when the token
-    /// is missing or expired.
+    /// Returns (company id, user id, personal id, whole hours left) from the primarysid, sid and
+    /// nameidentifier claims; all zeros and null when the token is missing or expired.
     /// </summary>
-    public async Task<(int, int, string, int)> GetAuthenticatedUser()
+    public async Task<(int EmpresaId, int UserId, string PersonalId, int Validade)> GetAuthenticatedUser()
     {
         try
         {

@@ -10,9 +10,9 @@ public interface IAuthorizeProvider
     Task Login(TokenOutputDTO tokenOutputDto, bool manterLogado);
     Task Logout();
     /// <summary>
-    /// Returns (user id, user group id, email, hours left), with zeros and null when signed out.
+    /// Returns (company id, user id, personal id, hours left), with zeros and null when signed out.
     /// </summary>
-    Task<(int, int, string, int)> GetAuthenticatedUser();
+    Task<(int EmpresaId, int UserId, string PersonalId, int Validade)> GetAuthenticatedUser();
     Task<bool> IsRoleUser(string role);
     Task<string?> GetAuthenticationTokenAsync();
 }

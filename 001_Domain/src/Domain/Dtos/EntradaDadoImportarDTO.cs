@@ -8,7 +8,7 @@ namespace Pelrifen.Domain.Dtos;
 public class EntradaDadoImportarDTO
 {
     private DateTime periodo;
-    public List<int> LojasId { get; set; }
+    public List<int> LojasId { get; set; } = new();
     public DateTime Periodo
     {
         get => periodo;

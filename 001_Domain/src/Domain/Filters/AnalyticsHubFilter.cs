@@ -69,9 +69,12 @@ namespace Pelrifen.Domain.Filters
 
         public DateTime DataAntFinal { get => DataAnteriorFinal; set => DataAnteriorFinal = value; }
 
-        public DateTime DataInicial { get; set; }
+        /// <summary>
+        /// Both start at yesterday, as in the other filters, so a page can show and shift them before any is chosen.
+        /// </summary>
+        public DateTime DataInicial { get; set; } = DateTime.Today.AddDays(-1);
 
-        public DateTime DataFinal { get; set; }
+        public DateTime DataFinal { get; set; } = DateTime.Today.AddDays(-1);
 
         /// <summary>
         /// Dashboard blocks (AnalyticsAppService.GetReports): each Metas flag runs one block, the

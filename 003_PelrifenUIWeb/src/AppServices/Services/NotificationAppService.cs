@@ -9,10 +9,10 @@ public class NotificationAppService
 {
     public event Action<string, string, EToastLevel> ShowToastTrigger = default!;
 
-    public void ShowToast(string title, string message, EToastLevel toastType)
+    public void ShowToast(string title, string message, EToastLevel level)
     {
         // Unlike the hub relay this uses no ?., so a call made before any subscriber exists throws
         // NullReferenceException.
-        ShowToastTrigger.Invoke(title, message, toastType);
+        ShowToastTrigger.Invoke(title, message, level);
     }
 }

@@ -1,5 +1,5 @@
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
 using Pelrifen.UI.Web.Providers;
@@ -189,7 +189,7 @@ namespace Pelrifen.UI.Web.Pages.Account
                 {
                     // Failures from the API service, including the status 500 it builds from
                     // exceptions, arrive here rather than in the catch block.
-                    _notificationAppService.ShowToast("Atenção", reponse.Message);
+                    _notificationAppService.ShowToast("Atenção", reponse.Message, Domain.Enums.EToastLevel.Warning);
                 }
             }
             catch (Exception ex)

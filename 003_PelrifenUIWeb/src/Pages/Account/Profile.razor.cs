@@ -1,6 +1,6 @@
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -43,7 +43,7 @@ namespace Pelrifen.UI.Web.Pages.Account
 
                 var currentUsuario = await _authorizeProvider.GetAuthenticatedUser();
 
-                var ret = await _usuarioApiService.GetAsync(currentUsuario.IdUsuario);
+                var ret = await _usuarioApiService.GetAsync(currentUsuario.UserId);
                 // On a failed result the form keeps its empty defaults and no notice is shown.
                 if (ret.IsSuccess)
                 {

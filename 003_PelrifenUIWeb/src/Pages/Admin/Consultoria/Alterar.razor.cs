@@ -8,7 +8,7 @@ using Syncfusion.Blazor.Grids;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Validations;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Utils;

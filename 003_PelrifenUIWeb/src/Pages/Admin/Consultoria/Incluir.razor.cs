@@ -4,7 +4,7 @@ using Syncfusion.Blazor.Grids;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Utils;
 using static System.Runtime.InteropServices.JavaScript.JSType;

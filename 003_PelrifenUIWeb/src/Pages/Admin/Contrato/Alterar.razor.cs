@@ -15,7 +15,7 @@ using Syncfusion.Blazor.Inputs;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Validations;

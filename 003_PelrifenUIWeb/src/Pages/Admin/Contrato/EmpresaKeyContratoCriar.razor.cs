@@ -1,9 +1,8 @@
-using Pelrifen.Api.Client.ApiClients;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.Domain.Validations;
 using Pelrifen.UI.Web.AppServices.Services;

@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
@@ -430,7 +430,7 @@ public class Index : ComponentBase
             var result = await _empresaKeyApiService.PutBloquearAsync(SelectedDataItem.EmpresaId, AutorizacaoId);
             if (result.IsSuccess)
             {
-                _notificationAppService.ShowToast("Sucesso", result.Message);
+                _notificationAppService.ShowToast("Sucesso", result.Message, EToastLevel.Success);
                 // Filtrar reloads the whole list, so the grid shows the status the server now
                 // holds. SelectedDataItem still points at the object from before the reload until
                 // a row selection event replaces it.
@@ -488,7 +488,7 @@ public class Index : ComponentBase
             var result = await _empresaKeyApiService.PutCancelarAsync(SelectedDataItem.EmpresaId, AutorizacaoId);
             if (result.IsSuccess)
             {
-                _notificationAppService.ShowToast("Sucesso", result.Message);
+                _notificationAppService.ShowToast("Sucesso", result.Message, EToastLevel.Success);
                 await Filtrar();
             }
             else
@@ -540,7 +540,7 @@ public class Index : ComponentBase
             var result = await _empresaKeyApiService.PutReativarAsync(SelectedDataItem.EmpresaId, AutorizacaoId);
             if (result.IsSuccess)
             {
-                _notificationAppService.ShowToast("Sucesso", result.Message);
+                _notificationAppService.ShowToast("Sucesso", result.Message, EToastLevel.Success);
                 await Filtrar();
             }
             else

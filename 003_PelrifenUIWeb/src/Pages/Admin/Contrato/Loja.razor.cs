@@ -5,7 +5,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
 using Pelrifen.UI.Web.AppServices.Services;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.Utils;
@@ -238,7 +238,7 @@ public class Loja : ComponentBase, IDisposable
         {
             // The toast names the lifecycle step that failed, so errors from initialisation can be
             // told apart from errors raised by the button.
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized", EToastLevel.Error);
         }
                 finally  { progressBar = false; }
 }
@@ -284,7 +284,7 @@ public class Loja : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtnIncluirAtualizarClick");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtnIncluirAtualizarClick", EToastLevel.Error);
         }
         finally
         {

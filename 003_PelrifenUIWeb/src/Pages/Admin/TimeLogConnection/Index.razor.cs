@@ -3,7 +3,7 @@ using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.UI.Web.Utils;
 using Microsoft.AspNetCore.Components;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.Components;
 using Pelrifen.Domain.Utils;
 using Syncfusion.Blazor.Grids;

@@ -9,7 +9,7 @@ using Pelrifen.UI.Web.Utils;
 using Syncfusion.Blazor.Grids;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 
 namespace Pelrifen.UI.Web.Pages.Admin.TimeLogHub;

@@ -3,7 +3,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Dtos.Analytics;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Interfaces;
@@ -33,7 +33,7 @@ namespace Pelrifen.UI.Web.Pages.Analytics.Dashboard
 
         private CustomValidation? customValidation;
 
-        private SfGrid<DashboardEstoquePerdaDTO> Grid;
+        private SfGrid<ListaEstoquePerdaItemDTO> Grid;
 
         #endregion
 
@@ -74,7 +74,7 @@ namespace Pelrifen.UI.Web.Pages.Analytics.Dashboard
 
         IEnumerable<MercadologicoKpiDTO> DataKpi { get; set; } = default!;
 
-        List<DashboardEstoquePerdaDTO> Data { get; set; } = new List<DashboardEstoquePerdaDTO>();
+        List<ListaEstoquePerdaItemDTO> Data { get; set; } = new List<ListaEstoquePerdaItemDTO>();
 
         IEnumerable<TipoExibicaoAuxiliaryData> DataTipoExibicao { get; set; } = default!;
 
@@ -323,7 +323,7 @@ namespace Pelrifen.UI.Web.Pages.Analytics.Dashboard
                 // and only its timings are recorded.
                 if(values.IsSuccess && values.ReportCode == 6)
                 {
-                    Data = JsonSerializer.Deserialize<List<DashboardEstoquePerdaDTO>>(values.JsonValue);
+                    Data = JsonSerializer.Deserialize<List<ListaEstoquePerdaItemDTO>>(values.JsonValue);
 
                     // Targets are copied only when both the rows and the KPI list are non-empty; a
                     // row whose MercadologicoId matches no KPI keeps the target the server sent.

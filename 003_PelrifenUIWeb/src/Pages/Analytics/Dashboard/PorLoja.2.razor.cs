@@ -5,7 +5,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Dtos.Analytics;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Interfaces;
@@ -216,8 +216,8 @@ public partial class PorLoja : ComponentBase, IDisposable
                 var datas = Dates.RangeAnalyticsPreviousDate(SelectedFilter.TipoPeriodo, SelectedFilter.TipoCalendario,
                     SelectedFilter.QuantidadeDias, SelectedFilter.DataInicial, SelectedFilter.DataFinal);
 
-                SelectedFilter.DataAntInicial = datas.prewiousDateInitial;
-                SelectedFilter.DataAntFinal = datas.prewiousDateFinal;
+                SelectedFilter.DataAntInicial = datas.DataInicial;
+                SelectedFilter.DataAntFinal = datas.DataFinal;
             }
         }
         catch (Exception e)

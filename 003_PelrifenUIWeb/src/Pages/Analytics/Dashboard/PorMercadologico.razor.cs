@@ -1,6 +1,4 @@
 using Pelrifen.UI.Web.Components;
-using Pelrifen.UI.Web.InfraStructure;
-using Pelrifen.UI.Web.Services;
 using Pelrifen.UI.Web.Utils;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -9,7 +7,6 @@ using System;
 
 namespace Pelrifen.UI.Web.Pages.Analytics.Dashboard;
 
-[Route("/Analytics/Dashboard/Mercadologico")]
 [Authorize(Roles = "Admin,AnalyticsMerca")]
 public partial class PorMercadologico : ComponentBase, IDisposable
 {
@@ -20,10 +17,4 @@ public partial class PorMercadologico : ComponentBase, IDisposable
     private DialogBox DgFiltrarLojas;
     private DialogBox DgFiltrarMercadologicos;
     private DialogBox DgFiltroAvancado;
-    private DialogBox DgTempo;
-    private CustomValidation customValidation;
-    /// <summary>
-    /// When true, the progress indicator is shown.
-    /// </summary>
-    private bool progressBar;
 }

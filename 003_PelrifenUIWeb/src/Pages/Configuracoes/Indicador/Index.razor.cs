@@ -1,6 +1,6 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
@@ -126,7 +126,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.Indicador
                 // Without a route value, the page opens on the current month.
                 Periodo = Periodo ?? DateTime.Now;
 
-                ApiResponseDTO<ICollection<EmpresaLojaOutputDTO>?> empresaApiResponse = await _empresaApiService.GetAsync("A", group: true);
+                ApiResponseDTO<ICollection<EmpresaLojaOutputDTO>?> empresaApiResponse = await _empresaApiService.GetAsync("A", true);
 
                 if (empresaApiResponse.IsSuccess)
                 {

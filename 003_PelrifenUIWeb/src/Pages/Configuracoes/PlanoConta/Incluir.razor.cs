@@ -3,8 +3,7 @@ using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Exceptions;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
@@ -400,7 +399,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
                 DataLayout = PlanoContaAuxiliaryData.Layout();
 
                 //Grupo de Conta
-                var responseGrupoConta = await _grupoContaApiService.GetAsync(Status: "A", Origem: "E,F,A", Tipo: "A,O,T");
+                var responseGrupoConta = await _grupoContaApiService.GetAsync("A", "E,F,A", "A,O,T");
                 if (responseGrupoConta.IsSuccess)
                 {
                     DataSourceGrupoConta = responseGrupoConta.Value;
@@ -410,7 +409,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
                     _notificationAppService.ShowToast($"Status Code: {responseGrupoConta.StatusCode}", responseGrupoConta.Message, Conversion.CodeInToastLevel(responseGrupoConta.StatusCode));
                 }
                 //Conta Sintética
-                var response = await _planoContaApiService.GetAsync(Status: "A", Tipo: "S", Layout: "E,F,A");
+                var response = await _planoContaApiService.GetAsync("A", "S", "E,F,A");
                 if (response.IsSuccess)
                 {
                     DataSourceContaSintetica = response.Value;
@@ -420,7 +419,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
                     _notificationAppService.ShowToast($"Status Code: {response.StatusCode}", response.Message, Conversion.CodeInToastLevel(response.StatusCode));
                 }
                 //Tipo Saida - Integração
-                var responseTipoSaida = await _tipoSaidaApiService.GetAsync(Status: "A");
+                var responseTipoSaida = await _tipoSaidaApiService.GetAsync("A");
                 if (responseTipoSaida.IsSuccess)
                 {
                     DataTipoSaida = responseTipoSaida.Value;
@@ -432,7 +431,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
             }
             catch (Exception ex)
             {
-                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized");
+                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized", EToastLevel.Error);
             }
             finally
             {
@@ -548,7 +547,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
                 if (TagValues != null)
                 {
                     //Busca as tags cadastradas conforme o Layout
-                    var response = await _planoContaApiService.GetAsync(Nivel: 0, Layout: planoConta.Layout);
+                    var response = await _planoContaApiService.GetAsync(0, planoConta.Layout);
                     if (response.IsSuccess)
                     {
                         if (TagValues != null)
@@ -597,7 +596,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
             }
             catch (Exception ex)
             {
-                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom");
+                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom", EToastLevel.Error);
                 return false;
             }
         }
@@ -646,7 +645,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.PlanoConta
             }
             catch (Exception ex)
             {
-                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtSalvarClick");
+                _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtSalvarClick", EToastLevel.Error);
             }
             finally
             {

@@ -1,5 +1,5 @@
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Data;

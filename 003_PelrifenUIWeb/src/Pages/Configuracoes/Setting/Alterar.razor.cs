@@ -7,7 +7,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.Domain.Entities;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Utils;
 

@@ -3,7 +3,7 @@ using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -50,7 +50,7 @@ public partial class Index : IDisposable
             _hubClientAppService.ReturnConsistenciaPdv += OnConsistenciaPdv;
 
             progressBar = true;
-            var respEmpresa = await _empresaApiService.GetAsync("A,I");
+            var respEmpresa = await _empresaApiService.GetAsync("A,I", true);
             if (respEmpresa.IsSuccess)
             {
                 DataLoja = respEmpresa.Value!;

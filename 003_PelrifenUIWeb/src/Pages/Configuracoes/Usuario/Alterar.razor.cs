@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Utils;
 using Pelrifen.Domain.Utils;
@@ -34,7 +34,7 @@ namespace Pelrifen.UI.Web.Pages.Configuracoes.Usuario
         private List<EmpresaLojaOutputDTO> SelectedLoja { get; set; }
         private List<MercadologicoOutputDTO> SelectedMercadologico { get; set; }
         private bool progressBar = false;
-        private Usuario usuario = new();
+        private Pelrifen.Domain.Entities.Usuario usuario = new();
 
         protected override async Task OnInitializedAsync()
         {

@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

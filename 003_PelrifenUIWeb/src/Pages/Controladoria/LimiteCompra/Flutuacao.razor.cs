@@ -22,7 +22,6 @@ namespace Pelrifen.UI.Web.Pages.Controladoria.LimiteCompra
     using Syncfusion.Blazor;
     using Syncfusion.Blazor.Grids;
     using Pelrifen.UI.Web;
-    using Pelrifen.UI.Web.Services.Authentication;
     using Pelrifen.UI.Web.AppServices.Extensions;
     using Pelrifen.Domain.Utils;
     using Syncfusion.Blazor.Calendars;
@@ -455,8 +454,8 @@ namespace Pelrifen.UI.Web.Pages.Controladoria.LimiteCompra
     private List<Pelrifen.Domain.Dtos.LimiteCompraFlutuacaoDTO> Data { get; set; } = default!;
     private IEnumerable<Pelrifen.Domain.Dtos.EmpresaLojaOutputDTO> DataLoja { get; set; } = default!;
 
-    [global::Microsoft.AspNetCore.Components.InjectAttribute] private Pelrifen.Domain.Interfaces.ApiServices.IEmpresaApiService _empresaApiService { get; set; } = default!;
-    [global::Microsoft.AspNetCore.Components.InjectAttribute] private Pelrifen.Domain.Interfaces.ApiServices.ILimiteCompraApiService _limiteCompraApiService { get; set; } = default!;
+    [global::Microsoft.AspNetCore.Components.InjectAttribute] private Infrastructure.Services.ApiClient.Interface.IEmpresaApiService _empresaApiService { get; set; } = default!;
+    [global::Microsoft.AspNetCore.Components.InjectAttribute] private Infrastructure.Services.ApiClient.Interface.ILimiteCompraApiService _limiteCompraApiService { get; set; } = default!;
     [global::Microsoft.AspNetCore.Components.InjectAttribute] private Pelrifen.UI.Web.AppServices.Services.NotificationAppService _notificationAppService { get; set; } = default!;
     [global::Microsoft.AspNetCore.Components.InjectAttribute] private NavigationManager _navigation { get; set; } = default!;
     [global::Microsoft.AspNetCore.Components.InjectAttribute] private IJSRuntime _js { get; set; } = default!;

@@ -7,7 +7,7 @@ using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Services;

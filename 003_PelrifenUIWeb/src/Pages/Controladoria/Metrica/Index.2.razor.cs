@@ -8,7 +8,7 @@ using Pelrifen.UI.Web.Components;
 using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Grids;
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using System.Text.Json;
 using Pelrifen.UI.Web.AppServices.Extensions;

@@ -36,7 +36,7 @@ using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
 #endregion
 #region Domain -> ApiServices
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 #endregion
 #region AppServices -> Interface
 using Pelrifen.UI.Web.AppServices.Interfaces;
@@ -411,7 +411,7 @@ public class Sincronizar : ComponentBase, IDisposable
         {
             // Load errors are shown as a toast naming the event, and the page stays usable with an
             // empty grid.
-            _notificationAppService.ShowToast(titulo: "Erro", corpo: $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized", tipo: EToastLevel.Error);
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized", EToastLevel.Error);
         }
         finally
         {
@@ -478,7 +478,7 @@ public class Sincronizar : ComponentBase, IDisposable
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast(titulo: "Erro", corpo: $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom", tipo: EToastLevel.Error);
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom", EToastLevel.Error);
         }
         return false;
     }
@@ -512,7 +512,7 @@ public class Sincronizar : ComponentBase, IDisposable
         }
         catch (Exception e)
         {
-            _notificationAppService.ShowToast(titulo: "Erro", corpo: $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtSincronizarClick", tipo: EToastLevel.Error);
+            _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtSincronizarClick", EToastLevel.Error);
         }
     }
     /// <summary>

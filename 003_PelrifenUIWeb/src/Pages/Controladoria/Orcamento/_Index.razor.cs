@@ -5,7 +5,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Interfaces;
 using Pelrifen.UI.Web.Components;
@@ -58,14 +58,14 @@ public partial class Criar : ComponentBase, IDisposable
             EditFormContext = new EditContext(orcamento);
             progressBar = true;
             // Only active stores ("A") with store view are offered for selection.
-            var response = await _empresaApiService.GetAsync( status: "A", lojaVisao : true );
+            var response = await _empresaApiService.GetAsync("A", true);
             if (response.IsSuccess)
             {
                 DataLoja = response.Value;
             }
             else
             {
-                _notificationAppService.ShowToast($"Status Code: {response.StatusCode}", response.Message, CodeInToastLevel(response.StatusCode));
+                _notificationAppService.ShowToast($"Status Code: {response.StatusCode}", response.Message, Conversion.CodeInToastLevel(response.StatusCode));
             }
         }
         catch (Exception e)
@@ -211,7 +211,7 @@ public partial class Criar : ComponentBase, IDisposable
                 }
                 else
                 {
-                    _notificationAppService.ShowToast(CodeInTitle(response.StatusCode) ?? "", response.Message, CodeInToastLevel(response.StatusCode));
+                    _notificationAppService.ShowToast(Conversion.CodeInTitle(response.StatusCode) ?? "", response.Message, Conversion.CodeInToastLevel(response.StatusCode));
                 }
             }
         }

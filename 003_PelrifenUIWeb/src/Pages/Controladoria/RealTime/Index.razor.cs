@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Interfaces;
@@ -444,7 +444,7 @@ namespace Pelrifen.UI.Web.Pages.Controladoria.RealTime
                     // computed after VendaReal is set above. With 250 out of 400 the "p2" format
                     // renders "62.50%" in the current culture. A zero total yields "0%" and avoids
                     // dividing by zero.
-                    RealTimeHoraDto[i].Participacao = RealTimeDto.VendaReal == 0 ? "0%" : (RealTimeHoraDto[i].Venda / RealTimeDto.VendaReal).ToString("p2");
+                    RealTimeHoraDto[i].LabelParticipacao = RealTimeDto.VendaReal == 0 ? "0%" : (RealTimeHoraDto[i].Venda / RealTimeDto.VendaReal).ToString("p2");
                 }
 
                 BtSyncText = "Atualizar";

@@ -25,15 +25,13 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Dashboard.Acao
     using Syncfusion.Blazor.Inputs;
     using Syncfusion.Blazor.Navigations;
     using static Microsoft.AspNetCore.Components.Web.RenderMode;
-    using global::Pelrifen.Api.Client;
     using global::Pelrifen.Domain.Dtos;
     using global::Pelrifen.Domain.Entities;
     using global::Pelrifen.Domain.Enums;
-    using global::Pelrifen.Domain.Interfaces.ApiServices;
+    using global::Infrastructure.Services.ApiClient.Interface;
     using global::Pelrifen.Domain.Utils;
     using global::Pelrifen.UI.Web.AppServices.Services;
     using global::Pelrifen.UI.Web.Providers;
-    using global::Pelrifen.UI.Web.Specifications.Dashboards;
     using global::Pelrifen.UI.Web.Utils;
     /// <summary>
     /// Only users in the Admin, Apuracao or ApuracaoEditar roles can open this page.

@@ -1,6 +1,6 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
@@ -427,7 +427,7 @@ public class Gerar : ComponentBase
                 // One instance is reused for every selected import. Each pass reassigns the fields
                 // below before posting, so any field not assigned here keeps its value from
                 // construction.
-                EntradaDado entradaDado=new EntradaDado();
+                Pelrifen.Domain.Entities.EntradaDado entradaDado=new Pelrifen.Domain.Entities.EntradaDado();
 
                 // Imports are posted one at a time, in selection order, and each gets its own
                 // success or error toast. A failed response does not stop the remaining posts. A

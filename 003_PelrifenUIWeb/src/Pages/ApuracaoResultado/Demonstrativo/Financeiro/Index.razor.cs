@@ -5,7 +5,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -723,7 +723,7 @@ public class Index : ComponentBase
                 {
                     // Deletes run one at a time and each shows its own toast. A failed item does
                     // not stop the rest of the loop.
-                    var result = await _demonstraticoFinanceiroApiService.DeleteAsync(item.Id);
+                    var result = await _demonstraticoFinanceiroApiService.DeleteAsync(item.Id, null);
                     if (result.IsSuccess)
                     {
                         _notificationAppService.ShowToast("Sucesso", result.Message, EToastLevel.Success);

@@ -3,7 +3,7 @@ using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -664,7 +664,7 @@ public class Index : ComponentBase
                 // loop, so the other selected items are still attempted.
                 if (demonstrativoGerencialOutputDTO.Tipo == "I")
                 {
-                    ApiResponseDTO<bool> demonstrativoGerencialResponse = await _demonstraticoGerencialApiService.DeleteAsync(demonstrativoGerencialOutputDTO.Id);
+                    ApiResponseDTO<bool> demonstrativoGerencialResponse = await _demonstraticoGerencialApiService.DeleteAsync(demonstrativoGerencialOutputDTO.Id, null);
                     if (demonstrativoGerencialResponse.IsSuccess)
                     {
                         _notificationAppService.ShowToast($"Sucesso", demonstrativoGerencialResponse.Message, EToastLevel.success);

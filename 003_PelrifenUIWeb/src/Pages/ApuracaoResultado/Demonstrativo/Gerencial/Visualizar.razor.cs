@@ -1,4 +1,4 @@
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
 using Microsoft.AspNetCore.Authorization;
@@ -294,8 +294,8 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Demonstrativo.Gerencial
 
                 // The user is read on each confirm, so the ids reflect the current sign-in.
                 var authenticatedUser = await _authorizeProvider.GetAuthenticatedUser();
-                var EmpresaId = authenticatedUser.empresaId;
-                var UsuarioId = authenticatedUser.userId;
+                var EmpresaId = authenticatedUser.EmpresaId;
+                var UsuarioId = authenticatedUser.UserId;
 
                 // The layout code is "DRE" plus a suffix. The suffix is "S" for the summary
                 // layout, "A" for analytic, and "AZ" for analytic with zero accounts hidden. The
@@ -338,8 +338,8 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Demonstrativo.Gerencial
                 var ReportUrl = _configuration["ReportUrl"];
 
                 var authenticatedUser = await _authorizeProvider.GetAuthenticatedUser();
-                var EmpresaId = authenticatedUser.empresaId;
-                var UsuarioId = authenticatedUser.userId;
+                var EmpresaId = authenticatedUser.EmpresaId;
+                var UsuarioId = authenticatedUser.UserId;
 
                 // Uses the same layout rule as printing, so both routes produce the same report
                 // for the same checkbox state.

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
 using Pelrifen.Domain.Utils;

@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Utils;

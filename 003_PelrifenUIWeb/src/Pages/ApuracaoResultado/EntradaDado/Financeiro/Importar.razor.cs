@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.Domain.Utils;
 using Microsoft.AspNetCore.Authorization;

@@ -2,7 +2,7 @@ using Pelrifen.UI.Web.Components;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Microsoft.AspNetCore.Authorization;
@@ -11,7 +11,6 @@ using Microsoft.JSInterop;
 using Syncfusion.Blazor.Grids;
 using System.Linq;
 using Pelrifen.UI.Web.Utils;
-using Pelrifen.UI.Web.Extensions;
 
 namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Financeiro
 {

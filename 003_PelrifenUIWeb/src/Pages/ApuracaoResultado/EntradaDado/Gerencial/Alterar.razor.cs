@@ -15,8 +15,8 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
         [Microsoft.AspNetCore.Components.Parameter] public string NumeroLoja { get; set; }
         [Microsoft.AspNetCore.Components.Parameter] public System.DateTime Periodo { get; set; }
 
-        [Microsoft.AspNetCore.Components.Inject] private Pelrifen.Domain.Interfaces.ApiServices.IPlanoContaApiService _planoContaApiService { get; set; }
-        [Microsoft.AspNetCore.Components.Inject] private Pelrifen.Domain.Interfaces.ApiServices.IEntradaDadoApiService _entradaDadoApiService { get; set; }
+        [Microsoft.AspNetCore.Components.Inject] private Infrastructure.Services.ApiClient.Interface.IPlanoContaApiService _planoContaApiService { get; set; }
+        [Microsoft.AspNetCore.Components.Inject] private Infrastructure.Services.ApiClient.Interface.IEntradaDadoApiService _entradaDadoApiService { get; set; }
         [Microsoft.AspNetCore.Components.Inject] private Pelrifen.UI.Web.AppServices.Services.NotificationAppService _notificationAppService { get; set; }
         [Microsoft.AspNetCore.Components.Inject] private Microsoft.JSInterop.IJSRuntime _js { get; set; }
 

@@ -31,8 +31,8 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
         /// The account list comes from this service once, at initialization, and is filtered
         /// locally afterwards.
         /// </summary>
-        [Inject] private Domain.Interfaces.ApiServices.IPlanoContaApiService _planoContaApiService { get; set; } = default!;
-        [Inject] private Domain.Interfaces.ApiServices.IEntradaDadoApiService _entradaDadoApiService { get; set; } = default!;
+        [Inject] private Infrastructure.Services.ApiClient.Interface.IPlanoContaApiService _planoContaApiService { get; set; } = default!;
+        [Inject] private Infrastructure.Services.ApiClient.Interface.IEntradaDadoApiService _entradaDadoApiService { get; set; } = default!;
         [Inject] private Pelrifen.UI.Web.AppServices.Services.NotificationAppService _notificationAppService { get; set; } = default!;
         [Inject] private IJSRuntime _js { get; set; } = default!;
 

@@ -2,7 +2,8 @@ using System.Linq.Expressions;
 using Pelrifen.Domain.Data;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Pelrifen.Domain.Utils;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
 using Pelrifen.UI.Web.Utils;
@@ -393,7 +394,7 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
             }
             catch (Exception e)
             {
-                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> OnInitialized");
+                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> OnInitialized", EToastLevel.Error);
             }
             finally
             {
@@ -460,7 +461,7 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
             }
             catch (Exception e)
             {
-                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> Filtrar");
+                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> Filtrar", EToastLevel.Error);
             }
         }
 
@@ -472,7 +473,7 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
             }
             catch (Exception e)
             {
-                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtDigitarClick");
+                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtDigitarClick", EToastLevel.Error);
             }
         }
 
@@ -505,7 +506,7 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
             }
             catch (Exception e)
             {
-                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtImportar");
+                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtImportar", EToastLevel.Error);
             }
         }
 
@@ -542,7 +543,7 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.EntradaDado.Gerencial
             }
             catch (Exception e)
             {
-                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtExcluirConfirmarClick");
+                _notificationAppService.ShowToast("Erro", $"{e.Message}<br>{e.InnerException}<br><b>Evento:</b> BtExcluirConfirmarClick", EToastLevel.Error);
             }
             finally
             {

@@ -1,21 +1,11 @@
-using Pelrifen.Api.Client.Interfaces;
-using Pelrifen.Domain.DTOs.Database;
-using Pelrifen.Domain.DTOs.OperationResult;
-using Pelrifen.Domain.DTOs.WorkFlow;
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Domain.Entities.SqlServer.AC360.CLIENTES;
-using Pelrifen.Domain.Entities.SqlServer.AC360.PARALELO;
-using Pelrifen.Domain.Entities.SqlServer.AC360.REPORTS;
 using Pelrifen.Domain.Filters;
-using Pelrifen.UI.Web.Infrastructure;
-using Pelrifen.UI.Web.Models.Controladoria.Comercial;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.Charts;
 using Syncfusion.Blazor.Grids;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static Pelrifen.UI.Web.Infrastructure.OperationResult;
 
 namespace Pelrifen.UI.Web.Pages.Controladoria.Monitoramento.Comercial
 {

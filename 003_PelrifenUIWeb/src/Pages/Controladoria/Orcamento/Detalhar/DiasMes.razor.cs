@@ -4,7 +4,7 @@ using Microsoft.JSInterop;
 using Syncfusion.Blazor.Grids;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Utils;

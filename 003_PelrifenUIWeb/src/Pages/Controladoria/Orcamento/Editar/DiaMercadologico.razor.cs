@@ -1,10 +1,9 @@
 using Pelrifen.Domain;
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
-using Pelrifen.UI.Web.Pages.Controladoria.Orcamento.Incluir;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;

@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Entities;
 using Pelrifen.Domain.Enums;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.UI.Web.Components;
@@ -663,7 +663,7 @@ public class DiasMes : ComponentBase
         if (!DisabledEditar)
         {
             RecalculoAuto = !args.Checked;
-            _notificationAppService.ShowToast("Aviso", "Opção não disponível para edição em andamento.");
+            _notificationAppService.ShowToast("Aviso", "Opção não disponível para edição em andamento.", EToastLevel.Warning);
         }
     }
 

@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using Syncfusion.Blazor.Grids;
+using Syncfusion.Blazor.Data;
 using System.Text.Json;
 
 namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Demonstrativo.Horizontal.Financeiro;

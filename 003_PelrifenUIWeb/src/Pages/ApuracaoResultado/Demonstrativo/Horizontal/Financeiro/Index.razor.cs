@@ -1,10 +1,5 @@
-using Pelrifen.Domain.Commons;
 using Pelrifen.Domain.Dtos;
-using Pelrifen.Domain.Dtos.DTOExcel;
-using Pelrifen.Domain.Enum;
-using Pelrifen.Domain.Extensions;
 using Pelrifen.UI.Web.Components;
-using Pelrifen.UI.Web.Extensions;
 using Pelrifen.UI.Web.Utils;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -16,13 +11,8 @@ using System.Text.Json;
 namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Demonstrativo.Horizontal.Financeiro
 {
     [Authorize(Roles = "Admin, Apuracao, ApuracaoEditar")]
-    [Route("/Demonstrativo/Horizontal/Financeiro")]
     public partial class Index
     {
-        private SfGrid<DemonstrativoFinanceiroHorizontalDTO> Grid;
-        private DialogBox DgFiltrar;
-        private CustomValidation? customValidation;
-        private bool progressBar;
 
 
 

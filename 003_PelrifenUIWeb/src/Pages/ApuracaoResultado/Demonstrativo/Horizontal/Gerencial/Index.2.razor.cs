@@ -1,7 +1,7 @@
 using Pelrifen.Domain.Dtos;
 using Pelrifen.Domain.Enums;
 using Pelrifen.Domain.Filters;
-using Pelrifen.Domain.Interfaces.ApiServices;
+using Infrastructure.Services.ApiClient.Interface;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.AppServices.Services;
@@ -125,7 +125,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> OnInitialized", EToastLevel.Error);
         }
         finally
         {
@@ -161,7 +161,7 @@ public partial class Index
         // value. If either value is null the lifted comparison is false, so no highlight.
         if (args.Column.Field == "Jan_Per_Av")
         {
-            double? kpiPercentage = args.Data.Jan_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Jan_Per_Kpi;
             if (kpiPercentage > args.Data.Jan_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -169,7 +169,7 @@ public partial class Index
         }
         if (args.Column.Field == "Fev_Per_Av")
         {
-            double? kpiPercentage = args.Data.Fev_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Fev_Per_Kpi;
             if (kpiPercentage > args.Data.Fev_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -177,7 +177,7 @@ public partial class Index
         }
         if (args.Column.Field == "Mar_Per_Av")
         {
-            double? kpiPercentage = args.Data.Mar_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Mar_Per_Kpi;
             if (kpiPercentage > args.Data.Mar_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -185,7 +185,7 @@ public partial class Index
         }
         if (args.Column.Field == "Abr_Per_Av")
         {
-            double? kpiPercentage = args.Data.Abr_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Abr_Per_Kpi;
             if (kpiPercentage > args.Data.Abr_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -193,7 +193,7 @@ public partial class Index
         }
         if (args.Column.Field == "Mai_Per_Av")
         {
-            double? kpiPercentage = args.Data.Mai_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Mai_Per_Kpi;
             if (kpiPercentage > args.Data.Mai_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -201,7 +201,7 @@ public partial class Index
         }
         if (args.Column.Field == "Jun_Per_Av")
         {
-            double? kpiPercentage = args.Data.Jun_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Jun_Per_Kpi;
             if (kpiPercentage > args.Data.Jun_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -209,7 +209,7 @@ public partial class Index
         }
         if (args.Column.Field == "Jul_Per_Av")
         {
-            double? kpiPercentage = args.Data.Jul_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Jul_Per_Kpi;
             if (kpiPercentage > args.Data.Jul_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -217,7 +217,7 @@ public partial class Index
         }
         if (args.Column.Field == "Ago_Per_Av")
         {
-            double? kpiPercentage = args.Data.Ago_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Ago_Per_Kpi;
             if (kpiPercentage > args.Data.Ago_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -225,7 +225,7 @@ public partial class Index
         }
         if (args.Column.Field == "Set_Per_Av")
         {
-            double? kpiPercentage = args.Data.Set_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Set_Per_Kpi;
             if (kpiPercentage > args.Data.Set_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -233,7 +233,7 @@ public partial class Index
         }
         if (args.Column.Field == "Out_Per_Av")
         {
-            double? kpiPercentage = args.Data.Out_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Out_Per_Kpi;
             if (kpiPercentage > args.Data.Out_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -241,7 +241,7 @@ public partial class Index
         }
         if (args.Column.Field == "Nov_Per_Av")
         {
-            double? kpiPercentage = args.Data.Nov_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Nov_Per_Kpi;
             if (kpiPercentage > args.Data.Nov_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -249,7 +249,7 @@ public partial class Index
         }
         if (args.Column.Field == "Dez_Per_Av")
         {
-            double? kpiPercentage = args.Data.Dez_Per_Kpi;
+            decimal? kpiPercentage = args.Data.Dez_Per_Kpi;
             if (kpiPercentage > args.Data.Dez_Per_Av)
             {
                 args.Cell.AddClass("format-condition-kpi");
@@ -403,7 +403,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> Filtrar");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> Filtrar", EToastLevel.Error);
         }        
     }
 
@@ -439,7 +439,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> Filtrar");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> Filtrar", EToastLevel.Error);
         }
     }
 
@@ -481,7 +481,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> ValidarCustom", EToastLevel.Error);
         }
 
         return false;
@@ -507,7 +507,7 @@ public partial class Index
         }
         catch (Exception ex)
         {
-            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtFiltrarConfirmarClick");
+            _notificationAppService.ShowToast("Erro", $"{ex.Message}<br>{ex.InnerException}<br><b>Evento:</b> BtFiltrarConfirmarClick", EToastLevel.Error);
         }
     }
 
