@@ -1,6 +1,6 @@
 // Stand-in for Syncfusion.Blazor.Buttons and Syncfusion.Blazor.SplitButtons (not served here):
 // buttons, check boxes, switches and radio buttons as their HTML elements, bound to Checked/Value;
-// the drop-down button as a <details> list of links. Only what the UI uses.
+// the drop-down button as a button that opens a list of links. Only what the UI uses.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -56,7 +56,7 @@ namespace Syncfusion.Blazor.Buttons
     /// <summary>A button that shows progress; here a plain button.</summary>
     public class SfProgressButton : SfButton
     {
-        [Parameter] public int Duration { get; set; }
+        [Parameter] public double Duration { get; set; }
         [Parameter] public bool EnableProgress { get; set; }
     }
 

@@ -142,13 +142,8 @@ namespace Syncfusion.Blazor
             try
             {
                 if (format.Contains("{0")) return string.Format(CultureInfo.CurrentCulture, format, value);
-                if (value is IFormattable f)
-                {
-                    // A percent format shows the value as it is (the pages hold percentages already scaled).
-                    if (format.StartsWith("P", StringComparison.OrdinalIgnoreCase) && value is not DateTime)
-                        return Convert.ToDecimal(value, CultureInfo.InvariantCulture).ToString("N" + format.Substring(1), CultureInfo.CurrentCulture) + "%";
-                    return f.ToString(format, CultureInfo.CurrentCulture);
-                }
+                // A percent format ("p2") multiplies by 100, as .NET's does: the pages hold fractions of 1.
+                if (value is IFormattable f) return f.ToString(format, CultureInfo.CurrentCulture);
             }
             catch (FormatException) { }
             return value.ToString() ?? "";

@@ -108,15 +108,28 @@ namespace Syncfusion.Blazor.Grids
         }
     }
 
-    /// <summary>Filter settings of a column: both a tag inside a column and a value the pages create.</summary>
+    /// <summary>Filter settings of a column: a value the pages create (new FilterSettings { Operator = ... })
+    /// and also a tag inside a column. Operator and Type are plain properties so that pages may set them;
+    /// the tag's attributes arrive as text ("Syncfusion.Blazor.Operator.Contains") and are read by name.</summary>
     public class FilterSettings : ComponentBase
     {
         [CascadingParameter] internal GridColumn? Column { get; set; }
-        [Parameter] public Operator? Operator { get; set; }
-        [Parameter] public FilterType? Type { get; set; }
-        [Parameter] public bool IgnoreAccent { get; set; }
-        [Parameter] public bool ShowFilterBarStatus { get; set; }
-        protected override void OnParametersSet() { if (Column != null) Column.FilterSettingsTag = this; }
+        [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? Attributes { get; set; }
+        public Operator? Operator { get; set; }
+        public FilterType? Type { get; set; }
+        public bool IgnoreAccent { get; set; }
+
+        protected override void OnParametersSet()
+        {
+            foreach (var (k, v) in Attributes ?? new())
+            {
+                var name = v?.ToString()?.Split('.').Last();
+                if (k.Equals(nameof(Operator), StringComparison.OrdinalIgnoreCase) && Enum.TryParse<Operator>(name, true, out var op)) Operator = op;
+                else if (k.Equals(nameof(Type), StringComparison.OrdinalIgnoreCase) && Enum.TryParse<FilterType>(name, true, out var t)) Type = t;
+                else if (v is Operator o) Operator = o;
+            }
+            if (Column != null) Column.FilterSettingsTag = this;
+        }
     }
 
     public class GridCommandColumns : GridChildBase { }

@@ -93,7 +93,104 @@ namespace Syncfusion.Blazor.Grids
         internal GridEvents<TValue>? Events => EventsComponent as GridEvents<TValue>;
 
         /// <summary>The rows shown: the data source, filtered by <see cref="Query"/>.</summary>
-        private List<TValue> Rows => DataSource is null ? new() : (Query is null ? DataSource.ToList() : Query.Apply(DataSource).ToList());
+        private List<TValue> Rows
+        {
+            get
+            {
+                if (DataSource is null) return new();
+                var rows = Query is null ? DataSource : Query.Apply(DataSource);
+                if (!string.IsNullOrEmpty(searchText))
+                    rows = rows.Where(r => VisibleColumns.Any(c => c.FormatValue(SfData.GetValue(r, c.Field)).Contains(searchText, StringComparison.OrdinalIgnoreCase)));
+                return rows.ToList();
+            }
+        }
+
+        private string? searchText;
+
+        /// <summary>The grid's own toolbar items (Toolbar="Add", "Edit", "Delete", "Search", "ExcelExport", "PdfExport").</summary>
+        private List<string> ToolbarItems => Toolbar is System.Collections.IEnumerable e && Toolbar is not string
+            ? e.Cast<object>().Select(o => o is string str ? str : SfData.GetValue(o, "Text")?.ToString() ?? "").ToList()
+            : new();
+
+        private void RenderToolbar(RenderTreeBuilder b)
+        {
+            var items = ToolbarItems;
+            if (items.Count == 0) return;
+            b.OpenElement(200, "div");
+            b.AddAttribute(201, "class", "e-toolbar d-flex flex-wrap gap-1 p-1");
+            foreach (var item in items)
+            {
+                var name = item;
+                if (name == "Search")
+                {
+                    b.OpenElement(202, "input");
+                    b.AddAttribute(203, "type", "search");
+                    b.AddAttribute(204, "class", "form-control form-control-sm ms-auto");
+                    b.AddAttribute(205, "style", "max-width:250px");
+                    b.AddAttribute(206, "placeholder", "Pesquisar");
+                    b.AddAttribute(207, "value", searchText);
+                    b.AddAttribute(208, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, e => { searchText = e.Value?.ToString(); page = 0; }));
+                    b.CloseElement();
+                    continue;
+                }
+                b.OpenElement(209, "button");
+                b.AddAttribute(210, "type", "button");
+                b.AddAttribute(211, "class", "btn btn-sm btn-outline-secondary e-tbar-btn");
+                b.AddAttribute(212, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ToolbarClickAsync(name)));
+                b.AddContent(213, name switch { "Add" => "Incluir", "Edit" => "Alterar", "Delete" => "Excluir", "Update" => "Salvar", "Cancel" => "Cancelar", "ExcelExport" => "Excel", "PdfExport" => "PDF", _ => name });
+                b.CloseElement();
+            }
+            b.CloseElement();
+        }
+
+        private async Task ToolbarClickAsync(string item)
+        {
+            var list = DataSource as IList<TValue>;
+            switch (item)
+            {
+                case "Add" when list is { IsReadOnly: false }:
+                    TValue row;
+                    try { row = Activator.CreateInstance<TValue>(); }
+                    catch (MissingMethodException) { return; }
+                    // a numeric primary key gets the next number
+                    var pk = LeafColumns.FirstOrDefault(c => c.IsPrimaryKey)?.Field;
+                    if (pk != null)
+                    {
+                        var keys = list.Select(r => SfData.GetValue(r, pk)).Where(k => k is IConvertible && k is not string).Select(k => Convert.ToDecimal(k)).ToList();
+                        SfData.SetValue(row, pk, (keys.Count == 0 ? 0 : keys.Max()) + 1);
+                    }
+                    if (EditSettings?.NewRowPosition == NewRowPosition.Top) list.Insert(0, row); else list.Add(row);
+                    boundSignature = null;
+                    var index = Rows.IndexOf(row);
+                    if (AllowPaging && index >= 0) page = index / PageSize;
+                    selected.Clear(); selected.Add(row);
+                    var first = VisibleColumns.FirstOrDefault(c => c.AllowEditing && !c.IsPrimaryKey && c.Field != null);
+                    if (first != null && index >= 0) await EditCellAsync(index, first.Field!);
+                    break;
+                case "Edit":
+                    var sel = selected.FirstOrDefault();
+                    var col = VisibleColumns.FirstOrDefault(c => c.AllowEditing && !c.IsPrimaryKey && c.Field != null);
+                    if (sel != null && col != null) await EditCellAsync(Rows.IndexOf(sel), col.Field!);
+                    break;
+                case "Delete" when list is { IsReadOnly: false }:
+                    foreach (var r in selected.ToList()) list.Remove(r);
+                    selected.Clear();
+                    boundSignature = null;
+                    break;
+                case "Update":
+                    await EndEditAsync();
+                    break;
+                case "Cancel":
+                    await CloseEditAsync();
+                    break;
+                case "ExcelExport":
+                    await ExportToExcelAsync(null);
+                    break;
+                case "PdfExport":
+                    await ExportToPdfAsync(null);
+                    break;
+            }
+        }
 
         protected override async Task OnParametersSetAsync()
         {
@@ -183,13 +280,19 @@ namespace Syncfusion.Blazor.Grids
             await InvokeAsync(async () => { await BindIfChangedAsync(force: true); StateHasChanged(); });
         }
 
+        /// <summary>Selects these rows (the others are deselected), raising RowSelected for each.</summary>
         public async Task SelectRowsAsync(int[] rowIndexes)
         {
             var rows = Rows;
             selected.Clear();
+            var added = new List<(TValue Row, int Index)>();
             foreach (var i in rowIndexes)
-                if (i >= 0 && i < rows.Count && !selected.Contains(rows[i])) selected.Add(rows[i]);
+                if (i >= 0 && i < rows.Count && !selected.Contains(rows[i])) { selected.Add(rows[i]); added.Add((rows[i], i)); }
             await Rerender();
+            var ev = Events;
+            if (ev?.RowSelected.HasDelegate == true)
+                foreach (var (row, index) in added)
+                    await ev.RowSelected.InvokeAsync(new RowSelectEventArgs<TValue> { Data = row, RowIndex = index, Datas = selected.ToList() });
         }
 
         public Task SelectRowAsync(int rowIndex) => SelectRowsAsync(new[] { rowIndex });
@@ -328,6 +431,8 @@ namespace Syncfusion.Blazor.Grids
             var pages = Math.Max(1, (rows.Count + PageSize - 1) / PageSize);
             if (page >= pages) page = pages - 1;
 
+            RenderToolbar(b);
+
             b.OpenElement(10, "div");
             b.AddMultipleAttributes(11, Attrs("e-grid " + CssClass));
             var style = (string.IsNullOrEmpty(Width) ? "" : $"width:{Width};") + (string.IsNullOrEmpty(Height) || Height == "100%" || Height == "auto" ? "" : $"max-height:{Height};") + "overflow:auto;";
@@ -337,6 +442,8 @@ namespace Syncfusion.Blazor.Grids
 
             // header: a group row for stacked columns, then one cell per visible column
             b.OpenElement(15, "thead");
+            // the header stays in view while the rows scroll inside the grid's height
+            b.AddAttribute(155, "style", "position:sticky;top:0;z-index:1;background:#fff");
             if (cols.Any(c => c.ParentColumn != null))
             {
                 b.OpenElement(16, "tr");
