@@ -9,13 +9,14 @@ namespace ApiServer;
 /// <summary>
 /// Issues HS256 JWTs with the claims the UI's and the Sync's AuthorizeProvider read (full ClaimTypes URIs):
 /// role (string or array), primarysid = active company (EmpresaId), sid = user id (0 for the Sync),
-/// nameidentifier = PersonalId (the user's login, or the Sync's key), name; plus exp/iat/nbf.
+/// nameidentifier = PersonalId (the user's login, or the Sync's key), name, primarygroupsid = the active company's
+/// name (the UI's user menu shows it); plus exp/iat/nbf.
 /// </summary>
 public sealed class TokenIssuer(string key, int hours)
 {
     public DateTime NewExpiry() => DateTime.UtcNow.AddHours(hours);
 
-    public string Issue(int empresaId, int userId, string personalId, string name, string[] roles, DateTime expiresUtc)
+    public string Issue(int empresaId, int userId, string personalId, string name, string company, string[] roles, DateTime expiresUtc)
     {
         var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         var payload = new JsonObject
@@ -25,6 +26,7 @@ public sealed class TokenIssuer(string key, int hours)
             [ClaimTypes.Sid] = userId.ToString(),
             [ClaimTypes.NameIdentifier] = personalId,
             [ClaimTypes.Name] = name,
+            [ClaimTypes.PrimaryGroupSid] = company,
             ["nbf"] = now,
             ["iat"] = now,
             ["exp"] = new DateTimeOffset(expiresUtc).ToUnixTimeSeconds(),
@@ -87,7 +89,7 @@ public static class Account
                     ["userName"] = "Sync360",
                     ["userLogin"] = input!.Chave,
                     ["userProfile"] = "Terminal",
-                    ["token"] = tokens.Issue(empresaId, 0, input.Chave!, "Sync360", ["Terminal"], exp),
+                    ["token"] = tokens.Issue(empresaId, 0, input.Chave!, "Sync360", company, ["Terminal"], exp),
                     ["expiration"] = exp,
                 });
             }
@@ -119,9 +121,27 @@ public static class Account
         null => [],
     };
 
+    /// <summary>
+    /// The modules the company's contract licenses, as the role the home menu gates on: its environment
+    /// (EmpresaAuxiliaryData.Ambiente) A = Analytics360 → Analytics, C = Pelrifen → Controller, P = Premium360 → PlatForm.
+    /// </summary>
+    static string[] Module(Store store, int empresaId)
+    {
+        var key = store.Rows("empresaskeys").FirstOrDefault(k => Store.Num(Store.Get(k, "empresaId")) == empresaId);
+        return Store.Str(Store.Get(key ?? [], "ambiente")) switch
+        {
+            "A" => ["Analytics"],
+            "C" => ["Controller"],
+            "P" => ["PlatForm"],
+            _ => [],
+        };
+    }
+
     static string Company(Store store, int empresaId)
     {
-        var row = store.Rows("empresas").FirstOrDefault(e => Store.Num(Store.Get(e, "id")) == empresaId);
+        // The company's own row (tipo G) names it; else its first store.
+        var row = store.Rows("empresas").Where(e => Store.Num(Store.Get(e, "id")) == empresaId)
+            .OrderByDescending(e => Store.Str(Store.Get(e, "tipo")) == "G").FirstOrDefault();
         return row == null ? "" : Store.Str(Store.Get(row, "nomeFantasia") ?? Store.Get(row, "razaoSocial"));
     }
 
@@ -137,7 +157,7 @@ public static class Account
             ["userLogin"] = login,
             ["userPicture"] = Store.Str(Store.Get(user, "fotoId")),
             ["userProfile"] = Store.Str(Store.Get(user, "perfil")),
-            ["token"] = tokens.Issue(empresaId, (int)Store.Num(Store.Get(user, "id")), login, name, Roles(user), exp),
+            ["token"] = tokens.Issue(empresaId, (int)Store.Num(Store.Get(user, "id")), login, name, Company(store, empresaId), [.. Roles(user), .. Module(store, empresaId)], exp),
             ["expiration"] = exp,
         };
     }

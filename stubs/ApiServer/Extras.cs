@@ -11,6 +11,21 @@ public static class Extras
 {
     public static void Map(WebApplication app, Store store, string brokerKey)
     {
+        // The tag ids and names already taken by the company's other accounts of the layout (PlanoContaTagsOutputDTO),
+        // which the chart-of-accounts pages check a new tag against.
+        app.MapGet("/v5/planoconta/tags/{id:int}/{layout}", (HttpContext ctx, int id, string layout) =>
+        {
+            int company = int.TryParse(ctx.User.FindFirst(System.Security.Claims.ClaimTypes.PrimarySid)?.Value, out var c) ? c : 0;
+            lock (store.Sync)
+            {
+                var rows = store.Rows("planocontas").Where(r => Store.Num(Store.Get(r, "empresaId")) == company
+                    && Store.Num(Store.Get(r, "id")) != id && Store.Str(Store.Get(r, "layout")) is var l && (l == layout || l == "A" || layout == "A")).ToList();
+                JsonArray Split(string field) => new(rows.SelectMany(r => Store.Str(Store.Get(r, field)).Split(';', StringSplitOptions.RemoveEmptyEntries))
+                    .Select(v => (JsonNode)JsonValue.Create(v)!).ToArray());
+                return Results.Json(new JsonObject { ["empresaId"] = company, ["tagId"] = Split("tagId"), ["tag"] = Split("tag") });
+            }
+        }).RequireAuthorization();
+
         app.MapPost("/v1/notifications", async (HttpContext ctx) =>
         {
             if (!ctx.Request.Headers.Authorization.ToString().StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))

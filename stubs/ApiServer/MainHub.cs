@@ -119,6 +119,7 @@ public sealed class MainHub(Store store) : Hub
     public Task MonitoramentoSincronizar(int e, string p, object f) => Exec(e, "ExecTerminalMonitoramentoSincronizar", e, p, f);
     public Task GetPdvHoje(int e, string p, object f) => Exec(e, "ExecTerminalGetPdvHoje", e, p, f);
     public Task GetAnalitycsHub(int e, string p, object f) => Exec(e, "ExecTerminalAnalitycsHub", e, p, f);
+    public Task GetControllerHub(int e, string p, object f) => Exec(e, "ExecTerminalControllerHub", e, p, f);
 
     // ---- terminal -> user (the first argument names the user; it is dropped) ----
 

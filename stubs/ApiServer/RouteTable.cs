@@ -84,6 +84,8 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
         foreach (var (param, field) in e.Keys)
         {
             var wanted = Wanted(ctx, param);
+            // any=V: the value V asks for every row (the admin pages pass 0 for "all companies").
+            if (e.Options.TryGetValue("any", out var any)) wanted = wanted.Where(w => w != any).ToArray();
             if (wanted.Length > 0)
                 rows = rows.Where(r => !Store.Has(r, field) || Store.Matches(Store.Get(r, field), wanted));
         }
@@ -93,7 +95,7 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
     JsonNode Output(JsonObject row, RouteEntry e)
     {
         var copy = (JsonObject)row.DeepClone();
-        foreach (var h in store.Info(e.Collection).Hide)
+        foreach (var h in store.Info(e.Collection).Hide.Concat(e.Options.TryGetValue("omit", out var o) ? o.Split(',') : []))
             if (Store.Field(copy, h) is { } k) copy.Remove(k);
         return copy;
     }
@@ -157,6 +159,10 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
                                 Store.Set(item, field, Typed(v.ToString()!, null));
                         if (info.Tenant != null && company > 0 && Store.Num(Store.Get(item, info.Tenant)) == 0)
                             Store.Set(item, info.Tenant, company);
+                        // keep: get or create; a row with the same identity is answered as it is, a new one takes the set= values.
+                        last = e.Options.ContainsKey("keep") ? store.Rows(e.Collection).FirstOrDefault(r => info.Keys.All(k => Store.Str(Store.Get(r, k)) == Store.Str(Store.Get(item, k)))) : null;
+                        if (last != null) continue;
+                        foreach (var (field, value) in e.Set) Store.Set(item, field, value);
                         last = store.Upsert(e.Collection, item);
                     }
                     if (e.Options.ContainsKey("return") && last != null) return Results.Json(Output(last, e));

@@ -89,7 +89,7 @@ INSERT INTO transformadoitem (id_transformado, id_produto, quantidade, custocomi
 
 -- Entry/exit types and CFOPs
 INSERT INTO tipoentrada (id, descricao, tipo, id_situacaocadastro, contabilizapelrifen) VALUES
- (1, 'COMPRA MERCADORIA', 'C', 1, true), (2, 'BONIFICACAO', 'B', 1, false), (3, 'DESPESA', 'D', 1, true);
+ (1, 'COMPRA MERCADORIA', 'E', 1, true), (2, 'BONIFICACAO', 'B', 1, false), (3, 'DESPESA', 'D', 1, true);
 INSERT INTO tiposaida (id, descricao, tipo, id_situacaocadastro, adicionavenda, gerareceber) VALUES
  (1, 'VENDA', 'V', 1, true, true), (2, 'DEVOLUCAO FORNECEDOR', 'D', 1, false, true), (3, 'TRANSFERENCIA', 'T', 1, false, false);
 INSERT INTO entradasaidatipoentrada (id_tipoentrada) VALUES (1);

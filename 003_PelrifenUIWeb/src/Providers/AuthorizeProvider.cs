@@ -34,10 +34,10 @@ public class AuthorizeProvider : AuthenticationStateProvider, IAuthorizeProvider
 
     public override async Task<AuthenticationState> GetAuthenticationStateAsync()
     {
-        // Only localStorage is read here, unlike the other token lookups, which fall back to
-        // sessionStorage.
-        string token = await _js.GetFromLocalStorage(tokenKey);
-        string tokenExpiration = await _js.GetFromLocalStorage(tokenValid);
+        // localStorage first, then sessionStorage (a sign-in without "stay signed in"), as the other
+        // token lookups do; a reload (Account/Active forces one) keeps a session-only sign-in.
+        string token = await _js.GetFromLocalStorage(tokenKey) == null ? await _js.GetFromSessionStorage(tokenKey) : await _js.GetFromLocalStorage(tokenKey);
+        string tokenExpiration = await _js.GetFromLocalStorage(tokenValid) == null ? await _js.GetFromSessionStorage(tokenValid) : await _js.GetFromLocalStorage(tokenValid);
 
         // A missing token counts as expired, so an empty store takes this branch and also clears
         // storage.

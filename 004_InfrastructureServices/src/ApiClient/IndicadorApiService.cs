@@ -56,7 +56,7 @@ namespace Infrastructure.Services.ApiClient
         {
             try
             {
-                var httpResponse = await _httpClient.GetAsync($"{apiVersion}/indicador?{Conversion.ParameterUrl(filter.LojasId, "lojasId")}&{filter.Periodo.ToString("yyyy-MM-dd")}");
+                var httpResponse = await _httpClient.GetAsync($"{apiVersion}/indicador?{Conversion.ParameterUrl(filter.LojasId, "lojasId")}&periodo={filter.Periodo.ToString("yyyy-MM-dd")}");
 
                 if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
                 {
@@ -92,7 +92,7 @@ namespace Infrastructure.Services.ApiClient
             {
                 // The period is written as year-month-day with the time of day dropped, so two
                 // moments on the same date produce the same query.
-                var httpResponse = await _httpClient.GetAsync($"{apiVersion}/indicador/lojas?{Conversion.ParameterUrl(filter.LojasId, "lojasId")}&{filter.Periodo.ToString("yyyy-MM-dd")}");
+                var httpResponse = await _httpClient.GetAsync($"{apiVersion}/indicador/lojas?{Conversion.ParameterUrl(filter.LojasId, "lojasId")}&periodo={filter.Periodo.ToString("yyyy-MM-dd")}");
 
                 if (httpResponse.IsSuccessStatusCode && httpResponse.StatusCode == HttpStatusCode.OK)
                 {

@@ -79,6 +79,8 @@ namespace Syncfusion.Blazor.Grids
         [Inject] private NavigationManager Navigation { get; set; } = default!;
 
         private readonly List<TValue> selected = new();
+        /// <summary>Rows whose detail row is open in a grid without selection (a click toggles it, like the expand arrow).</summary>
+        private readonly HashSet<object> expanded = new(ReferenceEqualityComparer.Instance);
         private readonly List<(int Row, int Cell)> selectedCells = new();
         private (int Row, string Field)? editing;
         private string? editText;
@@ -493,7 +495,7 @@ namespace Syncfusion.Blazor.Grids
                 if (row != null && rowInfo.TryGetValue(row, out var rd)) cls.AddRange(rd.Classes);
                 b.AddAttribute(41, "class", string.Join(" ", cls));
                 if (isSel) b.AddAttribute(141, "style", "background-color:#cfe2ff");
-                b.AddAttribute(42, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => RowClickAsync(row, ri, -1, e)));
+                b.AddAttribute(42, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => { if (!AllowSelection && Templates?.DetailTemplate != null && row != null && !expanded.Remove(row)) expanded.Add(row); return RowClickAsync(row, ri, -1, e); }));
                 for (int ci = 0; ci < cols.Count; ci++)
                 {
                     var c = cols[ci];
@@ -552,7 +554,7 @@ namespace Syncfusion.Blazor.Grids
                 }
                 b.CloseElement();
 
-                if (Templates?.DetailTemplate != null && row != null && selected.Any(s => ReferenceEquals(s, row)))
+                if (Templates?.DetailTemplate != null && row != null && (selected.Any(s => ReferenceEquals(s, row)) || expanded.Contains(row)))
                 {
                     b.OpenElement(70, "tr");
                     b.AddAttribute(71, "class", "e-detailrow");

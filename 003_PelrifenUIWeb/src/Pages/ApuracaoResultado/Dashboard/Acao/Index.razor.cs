@@ -234,9 +234,9 @@ namespace Pelrifen.UI.Web.Pages.ApuracaoResultado.Dashboard.Acao
 #nullable disable
             , 54, (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
                 __builder2.OpenComponent<global::Syncfusion.Blazor.Grids.GridSelectionSettings>(55);
-                // Cell selection with a single selection type; RowSelected and RowDeselected still
-                // drive loading and clearing the editor.
-                __builder2.AddComponentParameter(56, "Mode", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Syncfusion.Blazor.Grids.SelectionMode>(global::Syncfusion.Blazor.Grids.SelectionMode.Cell));
+                // Row selection with a single selection type: RowSelected and RowDeselected drive
+                // loading and clearing the editor (the grid raises them only in Row or Both mode).
+                __builder2.AddComponentParameter(56, "Mode", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Syncfusion.Blazor.Grids.SelectionMode>(global::Syncfusion.Blazor.Grids.SelectionMode.Row));
                 __builder2.AddComponentParameter(57, "Type", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Syncfusion.Blazor.Grids.SelectionType>(global::Syncfusion.Blazor.Grids.SelectionType.Single));
                 __builder2.CloseComponent();
                 __builder2.AddMarkupContent(58, "\n                    ");
