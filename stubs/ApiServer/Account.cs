@@ -104,7 +104,7 @@ public static class Account
                 if (user == null) return Results.Text("Usuário não localizado.", statusCode: 401);
                 if (!store.Rows("empresas").Any(e => Store.Num(Store.Get(e, "id")) == empresaId))
                     return Results.Text("Empresa não localizada.", statusCode: 404);
-                var roles = Roles(user);
+                var roles = Roles(store, user);
                 bool allowed = Store.Num(Store.Get(user, "empresaId")) == empresaId
                                || roles.Contains("SysAdmin") || roles.Contains("MultiAcesso")
                                || (Store.Get(user, "empresas") as JsonArray)?.Any(x => Store.Num(x) == empresaId) == true;
@@ -114,7 +114,20 @@ public static class Account
         }).RequireAuthorization();
     }
 
-    static string[] Roles(JsonObject user) => Store.Get(user, "roles") switch
+    /// <summary>
+    /// The user's permissions as the Usuario pages keep them (usuarioRoles → segurancaroles.role), else the seed's
+    /// plain "roles".
+    /// </summary>
+    static string[] Roles(Store store, JsonObject user)
+    {
+        if (Store.Get(user, "usuarioRoles") is JsonArray { Count: > 0 } links)
+            return links.OfType<JsonObject>()
+                .Select(l => store.Rows("segurancaroles").FirstOrDefault(r => Store.Num(Store.Get(r, "id")) == Store.Num(Store.Get(l, "roleId"))))
+                .Where(r => r != null).Select(r => Store.Str(Store.Get(r!, "role"))).ToArray();
+        return PlainRoles(user);
+    }
+
+    static string[] PlainRoles(JsonObject user) => Store.Get(user, "roles") switch
     {
         JsonArray a => a.Select(Store.Str).ToArray(),
         { } v => [Store.Str(v)],
@@ -157,7 +170,7 @@ public static class Account
             ["userLogin"] = login,
             ["userPicture"] = Store.Str(Store.Get(user, "fotoId")),
             ["userProfile"] = Store.Str(Store.Get(user, "perfil")),
-            ["token"] = tokens.Issue(empresaId, (int)Store.Num(Store.Get(user, "id")), login, name, Company(store, empresaId), [.. Roles(user), .. Module(store, empresaId)], exp),
+            ["token"] = tokens.Issue(empresaId, (int)Store.Num(Store.Get(user, "id")), login, name, Company(store, empresaId), [.. Roles(store, user), .. Module(store, empresaId)], exp),
             ["expiration"] = exp,
         };
     }

@@ -95,7 +95,9 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
     JsonNode Output(JsonObject row, RouteEntry e)
     {
         var copy = (JsonObject)row.DeepClone();
-        foreach (var h in store.Info(e.Collection).Hide.Concat(e.Options.TryGetValue("omit", out var o) ? o.Split(',') : []))
+        // show=field: a hidden field this route sends (the entity read that an edit page sends back whole).
+        var show = e.Options.TryGetValue("show", out var sh) ? sh.Split(',') : [];
+        foreach (var h in store.Info(e.Collection).Hide.Except(show, StringComparer.OrdinalIgnoreCase).Concat(e.Options.TryGetValue("omit", out var o) ? o.Split(',') : []))
             if (Store.Field(copy, h) is { } k) copy.Remove(k);
         return copy;
     }

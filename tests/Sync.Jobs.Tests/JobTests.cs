@@ -98,6 +98,44 @@ public class JobTests
     }
 
     [Fact]
+    public async Task AnalitycsHub_MercadologicoDashboard_OnlyTheSelectedMercadologicosRows()
+    {
+        VendasDasLojas();
+        var filter = LojaFilter(exibirPerda: false);
+        (filter.ReportCode, filter.Nivel, filter.Mercadologico1, filter.Mercadologico2) = (1, 2, 1, 1);
+
+        var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+        filter.Mercadologico2 = 2;
+        var outro = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
+        Assert.True(dto.IsSuccess, dto.Message);
+        Assert.Equal(1, dto.ReportCode);
+        var dashboard = JsonSerializer.Deserialize<DashboardMercadologicoDTO>(dto.JsonValue!)!;
+        Assert.Equal(200m, dashboard.AnaliseLoja.Single(x => x.LojaId == 1).VendaPeriodo);
+        Assert.Equal(70m, dashboard.TotalCompraPeriodo);
+        Assert.Equal(0m, JsonSerializer.Deserialize<DashboardMercadologicoDTO>(outro.JsonValue!)!.TotalVendaPeriodo);
+    }
+
+    [Fact]
+    public async Task AnalitycsHub_ProductList_BothPeriodsPerProduct()
+    {
+        VendasDasLojas();
+        erp.Execute($"INSERT INTO pdv.vendaitem (id_venda, id_produto, data, quantidade, valortotal) VALUES (1, 1, '{Hoje:yyyy-MM-dd}', 1, 10), (2, 1, '{Hoje:yyyy-MM-dd}', 1, 10);");
+        var filter = LojaFilter(exibirPerda: false);
+        filter.ReportCode = 2;
+
+        var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
+        Assert.True(dto.IsSuccess, dto.Message);
+        var produto = Assert.Single(JsonSerializer.Deserialize<List<DashboardProdutoDTO>>(dto.JsonValue!)!);
+        Assert.Equal(("ARROZ", "UN/1"), (produto.Descricao, produto.Volume));
+        // Sales 100 + 100 (store 1) + 50 (store 2) at a cost of 6 a unit; the previous week 80 for 10 units.
+        Assert.Equal((25m, 250m, 100m, 0.4m, 2m), (produto.QuantidadePeriodo, produto.VendaPeriodo, produto.ContribuicaoPeriodo, produto.MargemPeriodo, produto.QuantidadeDiasVendidoPeriodo));
+        Assert.Equal((2m, 125m), (produto.QuantidadeCupomPeriodo, produto.TicketMedioPeriodo));
+        Assert.Equal((10m, 80m, 20m), (produto.QuantidadeAnterior, produto.VendaAnterior, produto.ContribuicaoAnterior));
+    }
+
+    [Fact]
     public async Task AnalitycsHub_OtherReportCodes_AreRefused()
     {
         var filter = LojaFilter(exibirPerda: false);

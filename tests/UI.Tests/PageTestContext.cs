@@ -7,6 +7,8 @@ using Infrastructure.Extensions;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.AspNetCore.Authorization;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.Providers;
@@ -64,6 +66,9 @@ public abstract class PageTestContext : BunitContext
         Services.AddScoped<AuthorizeProvider>();
         Services.AddScoped<AuthenticationStateProvider>(sp => sp.GetRequiredService<AuthorizeProvider>());
         Services.AddScoped<IAuthorizeProvider>(sp => sp.GetRequiredService<AuthorizeProvider>());
+        // bUnit registers placeholder authorization services; the real ones evaluate the token's roles.
+        Services.RemoveAll<IAuthorizationService>();
+        Services.RemoveAll<IAuthorizationPolicyProvider>();
         Services.AddAuthorizationCore();
         Services.AddCascadingAuthenticationState();
         Services.AddSyncfusionBlazor();
@@ -76,14 +81,15 @@ public abstract class PageTestContext : BunitContext
         SignIn("SysAdmin");
     }
 
-    /// <summary>Puts a token in localStorage as the sign-in page does (claims as stubs/ApiServer/Account.cs issues them).</summary>
+    /// <summary>Puts a token in localStorage as the sign-in page does (claims as stubs/ApiServer/Account.cs issues them);
+    /// <paramref name="role"/> "A,B" gives the array form.</summary>
     protected void SignIn(string role, int empresaId = 1, int userId = 1, string login = "usuario@exemplo.com.br",
         string name = "Usuario Teste", string company = "Empresa Teste")
     {
         static string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s)).TrimEnd('=');
         var payload = JsonSerializer.Serialize(new Dictionary<string, object>
         {
-            [ClaimTypes.Role] = role,
+            [ClaimTypes.Role] = role.Contains(',') ? (object)role.Split(',') : role,
             [ClaimTypes.PrimarySid] = empresaId.ToString(),
             [ClaimTypes.Sid] = userId.ToString(),
             [ClaimTypes.NameIdentifier] = login,

@@ -40,7 +40,7 @@ namespace Syncfusion.Blazor.Grids
     }
 
     [CascadingTypeParameter(nameof(TValue))]
-    public class SfGrid<TValue> : SfGridBase
+    public class SfGrid<TValue> : SfGridBase, IDisposable
     {
         [Parameter] public IEnumerable<TValue>? DataSource { get; set; }
         [Parameter] public RenderFragment? ChildContent { get; set; }
@@ -196,8 +196,19 @@ namespace Syncfusion.Blazor.Grids
 
         protected override async Task OnParametersSetAsync()
         {
+            // An ObservableCollection data source shows its added and removed rows, as the grid does.
+            if (!ReferenceEquals(observed, DataSource))
+            {
+                if (observed != null) observed.CollectionChanged -= OnCollectionChanged;
+                observed = DataSource as System.Collections.Specialized.INotifyCollectionChanged;
+                if (observed != null) observed.CollectionChanged += OnCollectionChanged;
+            }
             await BindIfChangedAsync();
         }
+
+        private System.Collections.Specialized.INotifyCollectionChanged? observed;
+        private void OnCollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => _ = RefreshAsync();
+        public void Dispose() { if (observed != null) observed.CollectionChanged -= OnCollectionChanged; }
 
         protected override void ColumnsChanged() => boundSignature = null;
 
