@@ -121,6 +121,18 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
         catch (JsonException) { return []; }
     }
 
+    /// <summary>
+    /// The lists show the state's and the city's names, which the API joins from their ids; an edit page sends the
+    /// ids with the names empty (or as the entity's objects), so the row keeps the names of its ids.
+    /// </summary>
+    void Names(JsonObject item)
+    {
+        foreach (var (idField, field, collection, name) in new[] { ("estadoId", "estado", "estados", "sigla"), ("municipioId", "municipio", "municipios", "nome") })
+            if (Store.Get(item, idField) is { } id && Store.Get(item, field) is null or JsonObject
+                && store.Rows(collection).FirstOrDefault(r => Store.Num(Store.Get(r, "id")) == Store.Num(id)) is { } row)
+                Store.Set(item, field, Store.Get(row, name)?.DeepClone());
+    }
+
     async Task<IResult> Handle(HttpContext ctx, RouteEntry e)
     {
         var body = e.Mode is "upsert" or "merge" or "ok" ? await Body(ctx) : [];
@@ -165,6 +177,7 @@ public sealed partial class RouteTable(List<RouteEntry> entries, Store store)
                         last = e.Options.ContainsKey("keep") ? store.Rows(e.Collection).FirstOrDefault(r => info.Keys.All(k => Store.Str(Store.Get(r, k)) == Store.Str(Store.Get(item, k)))) : null;
                         if (last != null) continue;
                         foreach (var (field, value) in e.Set) Store.Set(item, field, value);
+                        Names(item);
                         last = store.Upsert(e.Collection, item);
                     }
                     if (e.Options.ContainsKey("return") && last != null) return Results.Json(Output(last, e));

@@ -136,6 +136,43 @@ public class JobTests
     }
 
     [Fact]
+    public async Task AnalitycsHub_Purchases_PerProductWithTheStockAtThePeriodsEnd()
+    {
+        VendasDasLojas();
+        erp.Execute($"INSERT INTO estoque (id_loja, id_produto, data, estoque, custocomimposto, quantidadevendamedia, troca) VALUES (1, 1, '{Hoje:yyyy-MM-dd}', 30, 6, 3, 1);");
+        var filter = LojaFilter(exibirPerda: false);
+        filter.ReportCode = 3;
+
+        var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
+        Assert.True(dto.IsSuccess, dto.Message);
+        var compra = JsonSerializer.Deserialize<DashboardCompraDTO>(dto.JsonValue!)!;
+        var item = Assert.Single(compra.Itens);
+        Assert.Equal((70m, 250m, 150m), (item.ValorEntrada, item.ValorVenda, item.CustoComImposto));
+        // Stock 30 units and an average sale of 3 a day, both at the cost of 6: 180 over 18 is 10 days.
+        Assert.Equal((180m, 6m, 10), (item.SaldoEstoque, item.SaldoTroca, item.DDV));
+        Assert.Equal((70m, 250m, 10), (compra.TotalEntrada, compra.TotalVenda, compra.DDV));
+    }
+
+    [Fact]
+    public async Task AnalitycsHub_Losses_PerProductOrPerMercadologico()
+    {
+        VendasDasLojas();
+        var filter = LojaFilter(exibirPerda: false);
+        filter.ReportCode = 6;
+
+        var porProduto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+        filter.TipoExibicao = 1;
+        var porMercadologico = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
+        Assert.True(porProduto.IsSuccess, porProduto.Message);
+        var produto = Assert.Single(JsonSerializer.Deserialize<List<ListaEstoquePerdaItemDTO>>(porProduto.JsonValue!)!);
+        Assert.Equal((1, "ARROZ", 25m, 250m, 2m, 12m), (produto.ProdutoId, produto.Descricao, produto.Quantidade, produto.VendaValor, produto.PerdaQuantidade, produto.PerdaValor));
+        var mercadologico = Assert.Single(JsonSerializer.Deserialize<List<ListaEstoquePerdaItemDTO>>(porMercadologico.JsonValue!)!);
+        Assert.Equal((10, "MERCEARIA", 250m, 12m), (mercadologico.MercadologicoId, mercadologico.Descricao, mercadologico.VendaValor, mercadologico.PerdaValor));
+    }
+
+    [Fact]
     public async Task AnalitycsHub_OtherReportCodes_AreRefused()
     {
         var filter = LojaFilter(exibirPerda: false);

@@ -14,24 +14,30 @@ namespace Sync.AppServices.Services
         /// filter.LojasId for the period and the previous period, plus the top lists. Report 1 is the
         /// same for the mercadológico of filter.Mercadologico1-5/Nivel (DashboardMercadologicoDTO, the
         /// same members). Report 2 is the product list of that mercadológico (List of
-        /// DashboardProdutoDTO, current and previous period). Other codes are answered with IsSuccess
-        /// false and a message. Progress goes to forConnectionId.
+        /// DashboardProdutoDTO, current and previous period), report 3 its purchases (DashboardCompraDTO),
+        /// report 6 its sales against losses, breakage and internal use (List of ListaEstoquePerdaItemDTO).
+        /// Other codes are answered with IsSuccess false and a message. Progress goes to forConnectionId.
         /// </summary>
         private async Task<Pelrifen.Domain.Dtos.Analytics.AnalyticsDTO> GetDashboard(HubConnection hubConnection, string forConnectionId, Domain.Filters.AnalyticsHubFilter filter)
         {
             var retorno = new Pelrifen.Domain.Dtos.Analytics.AnalyticsDTO { ReportCode = filter.ReportCode, StartQueryTime = DateTime.Now };
             try
             {
-                if (filter.ReportCode is not (0 or 1 or 2))
+                if (filter.ReportCode is not (0 or 1 or 2 or 3 or 6))
                 {
                     retorno.Message = $"Relatório {filter.ReportCode} não disponível nesta versão do Sync.";
                     return retorno;
                 }
 
                 var lojasId = filter.LojasId ?? [];
-                if (filter.ReportCode == 2)
+                if (filter.ReportCode is 2 or 3 or 6)
                 {
-                    retorno.JsonValue = JsonSerializer.Serialize(await BuscarProdutos(hubConnection, forConnectionId, filter, lojasId));
+                    retorno.JsonValue = filter.ReportCode switch
+                    {
+                        2 => JsonSerializer.Serialize(await BuscarProdutos(hubConnection, forConnectionId, filter, lojasId)),
+                        3 => JsonSerializer.Serialize(await BuscarCompra(hubConnection, forConnectionId, filter, lojasId)),
+                        _ => JsonSerializer.Serialize(await BuscarEstoquePerda(hubConnection, forConnectionId, filter, lojasId)),
+                    };
                     retorno.IsSuccess = true;
                     return retorno;
                 }
@@ -176,6 +182,87 @@ namespace Sync.AppServices.Services
                 await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, anterior ? 90 : 45, "P", "Sql", "Ok", $"Analytics: vendas por produto de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
             }
             return produtos.Values.ToList();
+        }
+
+        /// <summary>
+        /// Purchases of the period per product (entries, exits, sales, sale cost and returns), with the
+        /// stock and exchange balances at the period's last day; DDV is the days of sales the stock
+        /// covers (stock over the average daily sale, both at cost). LeadTime is the stores' average
+        /// days from order to entry.
+        /// </summary>
+        private async Task<Pelrifen.Domain.Dtos.Analytics.DashboardCompraDTO> BuscarCompra(HubConnection hubConnection, string forConnectionId, Domain.Filters.AnalyticsHubFilter filter, List<int> lojasId)
+        {
+            int m1 = filter.Mercadologico1, m2 = filter.Mercadologico2, m3 = filter.Mercadologico3, m4 = filter.Mercadologico4, m5 = filter.Mercadologico5, nivel = filter.Nivel;
+            var compra = new Pelrifen.Domain.Dtos.Analytics.DashboardCompraDTO { LeadTime = await _notaEntradaRepository.BuscarLeadTime(lojasId, filter.DataInicial, filter.DataFinal) };
+            var estoque = (await _estoqueRepository.BuscarEstoqueGrupoProdutoPor(lojasId, filter.DataFinal, m1, m2, m3, m4, m5, nivel)).ToDictionary(x => x.Id_Produto);
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 40, "P", "Sql", "Ok", $"Analytics: estoque em {filter.DataFinal:dd/MM/yyyy}.");
+
+            decimal vendaMedia = 0;
+            foreach (var item in await _notaEntradaSaidaRepository.BuscarEntradaSaidaProdutoPor(lojasId, filter.DataInicial, filter.DataFinal, m1, m2, m3, m4, m5, nivel))
+            {
+                if (estoque.TryGetValue(item.ProdutoId, out var e))
+                {
+                    (item.SaldoEstoque, item.SaldoTroca) = (e.SaldoEstoque, e.SaldoTroca);
+                    item.DDV = e.QuantidadeVendaMedia != 0 ? (int)(e.SaldoEstoque / e.QuantidadeVendaMedia) : 0;
+                    vendaMedia += e.QuantidadeVendaMedia;
+                }
+                compra.Itens.Add(item);
+            }
+            compra.TotalVenda = compra.Itens.Sum(x => x.ValorVenda);
+            compra.TotalEntrada = compra.Itens.Sum(x => x.ValorEntrada);
+            compra.TotalSaida = compra.Itens.Sum(x => x.ValorSaida);
+            compra.TotalSaldoTroca = compra.Itens.Sum(x => x.SaldoTroca);
+            compra.TotalSaldoEstoque = compra.Itens.Sum(x => x.SaldoEstoque);
+            compra.DDV = vendaMedia != 0 ? (int)(compra.TotalSaldoEstoque / vendaMedia) : 0;
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 90, "P", "Sql", "Ok", $"Analytics: compras de {filter.DataInicial:dd/MM/yyyy} a {filter.DataFinal:dd/MM/yyyy}.");
+            return compra;
+        }
+
+        /// <summary>
+        /// Sales, losses, breakage and internal use of the period (quantity and value at cost with tax),
+        /// one row per product, or per mercadológico of level filter.TipoExibicao when that is not 0
+        /// (the row's MercadologicoId is the mercadológico's id, which the page matches to its KPIs).
+        /// </summary>
+        private async Task<List<Pelrifen.Domain.Dtos.Analytics.ListaEstoquePerdaItemDTO>> BuscarEstoquePerda(HubConnection hubConnection, string forConnectionId, Domain.Filters.AnalyticsHubFilter filter, List<int> lojasId)
+        {
+            int m1 = filter.Mercadologico1, m2 = filter.Mercadologico2, m3 = filter.Mercadologico3, m4 = filter.Mercadologico4, m5 = filter.Mercadologico5, nivel = filter.Nivel, tipo = filter.TipoExibicao;
+            DateTime dataInicial = filter.DataInicial, dataFinal = filter.DataFinal;
+            var itens = new Dictionary<int, Pelrifen.Domain.Dtos.Analytics.ListaEstoquePerdaItemDTO>();
+            Pelrifen.Domain.Dtos.Analytics.ListaEstoquePerdaItemDTO Item(int produtoId, int mercadologicoId, string mercadologico, string descricao)
+            {
+                var chave = tipo != 0 ? mercadologicoId : produtoId;
+                if (!itens.TryGetValue(chave, out var item))
+                    itens[chave] = item = new Pelrifen.Domain.Dtos.Analytics.ListaEstoquePerdaItemDTO { ProdutoId = produtoId, MercadologicoId = mercadologicoId, Mercadologico = mercadologico, Descricao = descricao };
+                return item;
+            }
+
+            var vendas = tipo != 0
+                ? await _vendaRepository.BuscarVendaCustoGrupoMercadologicoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel, tipo)
+                : await _vendaRepository.BuscarVendaCustoGrupoProdutoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel);
+            foreach (var venda in vendas)
+            {
+                var item = Item(venda.ProdutoId, venda.MercadologicoId, venda.Mercadologico, venda.Descricao);
+                (item.Quantidade, item.VendaValor) = (venda.Quantidade, venda.VendaLiquida);
+            }
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 30, "P", "Sql", "Ok", $"Analytics: vendas de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
+
+            foreach (var perda in tipo != 0 ? await _perdaRepository.BuscarValorGrupoMercadologicoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel, tipo) : await _perdaRepository.BuscarValorGrupoProdutoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+            {
+                var item = Item(perda.ProdutoId, perda.MercadologicoId, perda.Mercadologico, perda.Descricao);
+                (item.PerdaQuantidade, item.PerdaValor) = (perda.Quantidade, perda.TotalComImposto);
+            }
+            foreach (var quebra in tipo != 0 ? await _quebraRepository.BuscarValorGrupoMercadologicoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel, tipo) : await _quebraRepository.BuscarValorGrupoProdutoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+            {
+                var item = Item(quebra.ProdutoId, quebra.MercadologicoId, quebra.Mercadologico, quebra.Descricao);
+                (item.QuebraQuantidade, item.QuebraValor) = (quebra.Quantidade, quebra.TotalComImposto);
+            }
+            foreach (var consumo in tipo != 0 ? await _consumoRepository.BuscarValorGrupoMercadologicoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel, tipo) : await _consumoRepository.BuscarValorGrupoProdutoPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+            {
+                var item = Item(consumo.ProdutoId, consumo.MercadologicoId, consumo.Mercadologico, consumo.Descricao);
+                (item.ConsumoQuantidade, item.ConsumoValor) = (consumo.Quantidade, consumo.TotalComImposto);
+            }
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 90, "P", "Sql", "Ok", $"Analytics: perdas, quebras e consumo de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
+            return itens.Values.ToList();
         }
 
         private sealed class TotalLoja
