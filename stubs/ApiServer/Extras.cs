@@ -5,7 +5,7 @@ namespace ApiServer;
 /// <summary>
 /// Endpoints that 004's other clients reach when a try points them here: the push service (OneSignal-style
 /// POST v1/notifications, Basic authorization) and the broker (POST/DELETE {version}/gatilhos?jobid=..., header
-/// X-Api-Key, answer {"mensagem": ...}). Both only record what they receive.
+/// X-Api-Key, answer {"mensagem": ...}). Both only record what they receive. Also the report page that ReportUrl opens.
 /// </summary>
 public static class Extras
 {
@@ -25,6 +25,12 @@ public static class Extras
                 return Results.Json(new JsonObject { ["empresaId"] = company, ["tagId"] = Split("tagId"), ["tag"] = Split("tag") });
             }
         }).RequireAuthorization();
+
+        // The report server that the UI's ReportUrl names (a window opened with ?report=&id=&eid=&uid=): a plain page
+        // naming the report asked for.
+        app.MapGet("/report/", (HttpContext ctx) => Results.Content(
+            $"<html><body><h3>Relatório {System.Net.WebUtility.HtmlEncode(ctx.Request.Query["report"].ToString())}</h3><p>{System.Net.WebUtility.HtmlEncode(ctx.Request.QueryString.Value)}</p></body></html>",
+            "text/html"));
 
         app.MapPost("/v1/notifications", async (HttpContext ctx) =>
         {

@@ -334,7 +334,8 @@ namespace Syncfusion.Blazor.DropDowns
         {
             get
             {
-                if (order == null || !ReferenceEquals(orderSource, DataSource)) { order = Items; orderSource = DataSource; }
+                // A new source, or the same collection refilled (an ObservableCollection cleared and added to), is read again.
+                if (order == null || !ReferenceEquals(orderSource, DataSource) || order.Count != (DataSource?.Count() ?? 0)) { order = Items; orderSource = DataSource; }
                 return order;
             }
         }

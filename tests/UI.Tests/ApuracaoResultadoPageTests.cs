@@ -63,7 +63,7 @@ public class ApuracaoResultadoPageTests : PageTestContext
     public void DashboardActionsLoadThePlanOfTheSelectedRowAndSaveIt()
     {
         Api.Reply("v5/dashboard/acoes", new[] { new DashboardAcaoOutputDTO { EmpresaId = 1, Id = 7, Lojas = "001", Periodo = "11/2026 : 11/2026", UsuarioNome = "Diana" } })
-           .Reply("v5/dashboard/acao/7", new DashboardAcao { EmpresaId = 1, Id = 7, Acoes = "Revisar margem", Observacao = "Novembro" })
+           .Reply("v5/dashboard/acao/7", new DashboardAcao { EmpresaId = 1, Id = 7, Acoes = "Revisar margem", Observacao = "Novembro", DashboardAcaoItens = { new DashboardAcaoItem { Item = 1, Resultado = false, Descricao = "Margem abaixo da meta." } } })
            .Reply("PUT v5/dashboard/acao", "1 registro(s) gravado(s).");
 
         var cut = Render<Dashboard.Acao.Index>();
@@ -71,6 +71,7 @@ public class ApuracaoResultadoPageTests : PageTestContext
 
         cut.Find("tr.e-row").Click();
         cut.WaitForAssertion(() => Assert.Equal("Revisar margem", cut.Find("textarea").GetAttribute("value")));
+        Assert.Contains("Margem abaixo da meta.", cut.Markup);
         Click(cut, "Salvar");
 
         cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Put && r.Path == "v5/dashboard/acao"));

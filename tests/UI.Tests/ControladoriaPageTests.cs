@@ -95,7 +95,7 @@ public class ControladoriaPageTests : PageTestContext
     }
 
     [Fact]
-    public void RealTimeLoadsTheTargetsOfTheStoresAndTheirIndicators()
+    public void RealTimeLoadsTheTargetsOfTheStoresAndTheIndicatorsOfTheMonth()
     {
         AddAuthorization().SetAuthorized("Usuario Teste").SetRoles("Admin");
         Api.Reply("v5/empresa/lojas/L,C,D,E/A/True", Lojas)
@@ -107,6 +107,6 @@ public class ControladoriaPageTests : PageTestContext
         cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Path.StartsWith("v5/indicador?")));
         Assert.Contains(4586.40m.ToString("c2"), cut.Markup);
         var indicador = Api.Requests.Single(r => r.Path.StartsWith("v5/indicador?")).Path;
-        Assert.Matches(@"^v5/indicador\?lojasId=1&periodo=\d{4}-\d{2}-\d{2}$", indicador);
+        Assert.Equal($"v5/indicador?lojasId=1&periodo={DateTime.Now:yyyy-MM}-01", indicador);
     }
 }

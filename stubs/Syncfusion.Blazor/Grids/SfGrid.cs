@@ -207,7 +207,8 @@ namespace Syncfusion.Blazor.Grids
         }
 
         private System.Collections.Specialized.INotifyCollectionChanged? observed;
-        private void OnCollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) => _ = RefreshAsync();
+        private void OnCollectionChanged(object? sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) =>
+            _ = InvokeAsync(async () => { await BindIfChangedAsync(); StateHasChanged(); });
         public void Dispose() { if (observed != null) observed.CollectionChanged -= OnCollectionChanged; }
 
         protected override void ColumnsChanged() => boundSignature = null;

@@ -21,8 +21,8 @@ namespace Pelrifen.Domain.Filters
             }
         }
         /// <summary>
-        /// The initial value bypasses the setter, so it keeps today's day and time until assigned.
+        /// Starts at the first day of the current month, like every value the setter keeps.
         /// </summary>
-        private DateTime periodo = DateTime.Now;
+        private DateTime periodo = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
     }
 }

@@ -48,7 +48,7 @@ public partial class Ocorrencia
                 _notificationAppService.ShowToast($"Status Code: {responsePc.StatusCode}", responsePc.Message, Conversion.CodeInToastLevel(responsePc.StatusCode));
 
             //Ocorrencias
-            ApiResponseDTO<ICollection<OcorrenciaCorrigirOutputDTO>> response = await _entradaDadoApiService.GetOcorrenciaCorrigirAsync(Layout);
+            ApiResponseDTO<ICollection<OcorrenciaCorrigirOutputDTO>> response = await _entradaDadoApiService.GetOcorrenciaCorrigirAsync(Layout == "Gerencial" ? "E" : "F");
 
             if (response.IsSuccess)
             {
