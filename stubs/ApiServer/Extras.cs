@@ -26,9 +26,9 @@ public static class Extras
             }
         }).RequireAuthorization();
 
-        // The report server that the UI's ReportUrl names (a window opened with ?report=&id=&eid=&uid=): a plain page
+        // The report server that the UI's ReportUrl names (a window opened with ?report=&id=&eid=&uid=, or Export.aspx?...): a plain page
         // naming the report asked for.
-        app.MapGet("/report/", (HttpContext ctx) => Results.Content(
+        app.MapGet("/report/{**page}", (HttpContext ctx) => Results.Content(
             $"<html><body><h3>Relatório {System.Net.WebUtility.HtmlEncode(ctx.Request.Query["report"].ToString())}</h3><p>{System.Net.WebUtility.HtmlEncode(ctx.Request.QueryString.Value)}</p></body></html>",
             "text/html"));
 
