@@ -97,9 +97,10 @@ INSERT INTO entradasaidatiposaida (id_tiposaida) VALUES (1), (3);
 INSERT INTO entradasaidatipodevolucaovenda (id_tiposaida) VALUES (2);
 INSERT INTO cfop (cfop, descricao, bonificado) VALUES ('1102', 'COMPRA PARA COMERCIALIZACAO', false), ('1910', 'BONIFICACAO', true), ('5102', 'VENDA', false), ('5202', 'DEVOLUCAO', false);
 
--- Purchase orders and incoming invoices: one per store and supplier each week
+-- Purchase orders and incoming invoices: one per store and supplier each week, fully delivered
+-- (id_tipoatendidopedido 2); three past-due orders below are not (0) or partially (1) delivered
 INSERT INTO pedido (id, id_loja, id_fornecedor, id_situacaopedido, id_tipoatendidopedido, datacompra, dataentrega, valortotal)
- SELECT row_number() OVER (ORDER BY w, l, f), l, f, 2, 1, CURRENT_DATE - w * 7 - 3, CURRENT_DATE - w * 7, 0
+ SELECT row_number() OVER (ORDER BY w, l, f), l, f, 2, 2, CURRENT_DATE - w * 7 - 3, CURRENT_DATE - w * 7, 0
  FROM generate_series(0, 6) w, generate_series(1, 2) l, generate_series(3, 4) f;
 INSERT INTO pedidoitem (id_pedido, id_produto, id_tipopedido, valortotal)
  SELECT pe.id, p, 1, 100 * (2.5 * p + 1) FROM pedido pe, generate_series(1, 6) p WHERE (p >= 4) = (pe.id_fornecedor = 4);
@@ -107,6 +108,8 @@ UPDATE pedido pe SET valortotal = (SELECT SUM(valortotal) FROM pedidoitem i WHER
 INSERT INTO notaentrada (id, id_loja, id_fornecedor, id_tipoentrada, id_situacaonotaentrada, numeronota, dataemissao, dataentrada, valortotal)
  SELECT id, id_loja, id_fornecedor, 1, 1, 1000 + id, dataentrega - 1, dataentrega, valortotal FROM pedido;
 INSERT INTO notaentradapedido (id_notaentrada, id_pedido) SELECT id, id FROM pedido;
+INSERT INTO pedido (id, id_loja, id_fornecedor, id_situacaopedido, id_tipoatendidopedido, datacompra, dataentrega, valortotal) VALUES
+ (201, 1, 3, 2, 0, CURRENT_DATE - 10, CURRENT_DATE - 4, 480), (202, 2, 4, 2, 0, CURRENT_DATE - 16, CURRENT_DATE - 9, 950), (203, 1, 4, 2, 1, CURRENT_DATE - 12, CURRENT_DATE - 6, 1200);
 INSERT INTO notaentradaitem (id_notaentrada, id_produto, id_tipoentrada, cfop, quantidade, qtdembalagem, valor, valortotal, valortotalfinal, custocomimposto, custocomimpostoanterior)
  SELECT i.id_pedido, i.id_produto, 1, '1102', 100, 1, 2.5 * i.id_produto + 1, i.valortotal, i.valortotal, 2.5 * i.id_produto + 1, 2.4 * i.id_produto + 1 FROM pedidoitem i;
 -- a bonus invoice (bonificacao) for store 1

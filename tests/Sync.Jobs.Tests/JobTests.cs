@@ -173,15 +173,42 @@ public class JobTests
     }
 
     [Fact]
-    public async Task AnalitycsHub_OtherReportCodes_AreRefused()
+    public async Task AnalitycsHub_Suppliers_OrdersPurchasesAndRebatesPerSupplier()
     {
+        VendasDasLojas();
+        // Past-due orders of supplier 3: not, partially and twice fully delivered (the one due today is left out); the last one came in 3 days late.
+        erp.Execute($"""
+            INSERT INTO pedido (id, id_loja, id_fornecedor, id_situacaopedido, id_tipoatendidopedido, datacompra, dataentrega, valortotal) VALUES
+              (1, 1, 3, 2, 0, '{Hoje.AddDays(-5):yyyy-MM-dd}', '{Hoje.AddDays(-1):yyyy-MM-dd}', 100), (2, 1, 3, 2, 1, '{Hoje.AddDays(-5):yyyy-MM-dd}', '{Hoje.AddDays(-1):yyyy-MM-dd}', 200),
+              (3, 2, 3, 2, 2, '{Hoje.AddDays(-6):yyyy-MM-dd}', '{Hoje.AddDays(-2):yyyy-MM-dd}', 300), (4, 1, 3, 2, 2, '{Hoje.AddDays(-6):yyyy-MM-dd}', '{Hoje.AddDays(-3):yyyy-MM-dd}', 400),
+              (5, 1, 3, 2, 0, '{Hoje.AddDays(-1):yyyy-MM-dd}', '{Hoje:yyyy-MM-dd}', 999);
+            INSERT INTO notaentradapedido (id_notaentrada, id_pedido) VALUES (1, 4);
+            INSERT INTO receberverba (id, id_loja, id_fornecedor, valor, id_situacaoreceberverba) VALUES (1, 1, 3, 7, 1);
+            INSERT INTO receberverbaitem (id_receberverba, datapagamento, valor, valortotal) VALUES (1, '{Hoje:yyyy-MM-dd}', 7, 7);
+            """);
         var filter = LojaFilter(exibirPerda: false);
         filter.ReportCode = 5;
 
         var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
 
+        Assert.True(dto.IsSuccess, dto.Message);
+        var fornecedor = JsonSerializer.Deserialize<DashboardFornecedorDTO>(dto.JsonValue!)!;
+        var item = Assert.Single(fornecedor.Itens);
+        Assert.Equal((3, "DISTRIBUIDORA", 4, 1000m, 70m, 7m, 3), (item.FornecedorId, item.RazaoSocial, item.QuantidadePedido, item.ValorPedido, item.ValorCompra, item.ValorVerba, item.TempoEntrega));
+        Assert.Equal((4, 1000m, 0.25m, 0.25m, 0.5m), (fornecedor.TotalQuantidadePedido, fornecedor.TotalPedido, fornecedor.PercentualTotalNaoEntreguePedido, fornecedor.PercentualTotalEntregaParcialPedido, fornecedor.PercentualTotalEntregaTotalPedido));
+        Assert.Equal((70m, 7m, 0.1m), (fornecedor.TotalCompra, fornecedor.TotalVerba, fornecedor.PercentualTotalVerba));
+    }
+
+    [Fact]
+    public async Task AnalitycsHub_OtherReportCodes_AreRefused()
+    {
+        var filter = LojaFilter(exibirPerda: false);
+        filter.ReportCode = 4;
+
+        var dto = await services.GetRequiredService<IAnalyticsAppService>().GetReports(null!, "ui", filter);
+
         Assert.False(dto.IsSuccess);
-        Assert.Equal(5, dto.ReportCode);
+        Assert.Equal(4, dto.ReportCode);
         Assert.Null(dto.JsonValue);
     }
 

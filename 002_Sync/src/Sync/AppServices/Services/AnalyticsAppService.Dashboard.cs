@@ -15,7 +15,8 @@ namespace Sync.AppServices.Services
         /// same for the mercadológico of filter.Mercadologico1-5/Nivel (DashboardMercadologicoDTO, the
         /// same members). Report 2 is the product list of that mercadológico (List of
         /// DashboardProdutoDTO, current and previous period), report 3 its purchases (DashboardCompraDTO),
-        /// report 6 its sales against losses, breakage and internal use (List of ListaEstoquePerdaItemDTO).
+        /// report 5 the supplier dashboard of the stores (DashboardFornecedorDTO), report 6 its sales
+        /// against losses, breakage and internal use (List of ListaEstoquePerdaItemDTO).
         /// Other codes are answered with IsSuccess false and a message. Progress goes to forConnectionId.
         /// </summary>
         private async Task<Pelrifen.Domain.Dtos.Analytics.AnalyticsDTO> GetDashboard(HubConnection hubConnection, string forConnectionId, Domain.Filters.AnalyticsHubFilter filter)
@@ -23,19 +24,20 @@ namespace Sync.AppServices.Services
             var retorno = new Pelrifen.Domain.Dtos.Analytics.AnalyticsDTO { ReportCode = filter.ReportCode, StartQueryTime = DateTime.Now };
             try
             {
-                if (filter.ReportCode is not (0 or 1 or 2 or 3 or 6))
+                if (filter.ReportCode is not (0 or 1 or 2 or 3 or 5 or 6))
                 {
                     retorno.Message = $"Relatório {filter.ReportCode} não disponível nesta versão do Sync.";
                     return retorno;
                 }
 
                 var lojasId = filter.LojasId ?? [];
-                if (filter.ReportCode is 2 or 3 or 6)
+                if (filter.ReportCode is 2 or 3 or 5 or 6)
                 {
                     retorno.JsonValue = filter.ReportCode switch
                     {
                         2 => JsonSerializer.Serialize(await BuscarProdutos(hubConnection, forConnectionId, filter, lojasId)),
                         3 => JsonSerializer.Serialize(await BuscarCompra(hubConnection, forConnectionId, filter, lojasId)),
+                        5 => JsonSerializer.Serialize(await BuscarFornecedores(hubConnection, forConnectionId, filter, lojasId)),
                         _ => JsonSerializer.Serialize(await BuscarEstoquePerda(hubConnection, forConnectionId, filter, lojasId)),
                     };
                     retorno.IsSuccess = true;
@@ -216,6 +218,78 @@ namespace Sync.AppServices.Services
             compra.DDV = vendaMedia != 0 ? (int)(compra.TotalSaldoEstoque / vendaMedia) : 0;
             await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 90, "P", "Sql", "Ok", $"Analytics: compras de {filter.DataInicial:dd/MM/yyyy} a {filter.DataFinal:dd/MM/yyyy}.");
             return compra;
+        }
+
+        /// <summary>
+        /// Supplier dashboard of the period, one row per supplier: past-due orders (count and value, and
+        /// the count of each fulfilment type), entries less exits to the supplier, returns, bonuses,
+        /// rebates received, average payment term and TempoEntrega (average days delivered after the
+        /// delivery date; 9999, shown as "-", when none of its orders was delivered). The totals add
+        /// the rows up; the exchange balance is the stock's at the period's last day and PrazoMedio the
+        /// average of the suppliers' terms.
+        /// </summary>
+        private async Task<Pelrifen.Domain.Dtos.Analytics.DashboardFornecedorDTO> BuscarFornecedores(HubConnection hubConnection, string forConnectionId, Domain.Filters.AnalyticsHubFilter filter, List<int> lojasId)
+        {
+            int m1 = filter.Mercadologico1, m2 = filter.Mercadologico2, m3 = filter.Mercadologico3, m4 = filter.Mercadologico4, m5 = filter.Mercadologico5, nivel = filter.Nivel;
+            DateTime dataInicial = filter.DataInicial, dataFinal = filter.DataFinal;
+            var itens = new Dictionary<int, Pelrifen.Domain.Dtos.Analytics.DashboardFornecedorItemDTO>();
+            Pelrifen.Domain.Dtos.Analytics.DashboardFornecedorItemDTO Item(int fornecedorId, string? razaoSocial = null)
+            {
+                if (!itens.TryGetValue(fornecedorId, out var item))
+                    itens[fornecedorId] = item = new Pelrifen.Domain.Dtos.Analytics.DashboardFornecedorItemDTO { FornecedorId = fornecedorId, TempoEntrega = 9999 };
+                item.RazaoSocial ??= razaoSocial;
+                return item;
+            }
+
+            foreach (var pedido in await _pedidoCompraRepository.BuscarPor(lojasId, dataInicial, dataFinal))
+            {
+                var item = Item(pedido.Id_Fornecedor);
+                (item.QuantidadePedido, item.ValorPedido) = (item.QuantidadePedido + pedido.Quantidade, item.ValorPedido + pedido.ValorPedido);
+                // id_tipoatendidopedido: 0 not delivered (the open orders of PedidoCompraRepository); 1 partially and 2 fully delivered are assumed.
+                if (pedido.Id_TipoAtendidoPedido == 0)
+                    item.NaoEntreguePedido += pedido.Quantidade;
+                else if (pedido.Id_TipoAtendidoPedido == 1)
+                    item.EntregaParcialPedido += pedido.Quantidade;
+                else if (pedido.Id_TipoAtendidoPedido == 2)
+                    item.EntregaTotalPedido += pedido.Quantidade;
+            }
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 30, "P", "Sql", "Ok", $"Analytics: pedidos de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
+
+            foreach (var entrada in await _notaEntradaRepository.BuscarEntradaFornecedorPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+                Item(entrada.FornecedorId, entrada.RazaoSocial).ValorEntrada += entrada.ValorEntrada;
+            foreach (var bonificacao in await _notaEntradaRepository.BuscarBonificacaoFornecedorPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+                Item(bonificacao.FornecedorId, bonificacao.RazaoSocial).ValorBonificacao += bonificacao.ValorBonificacao;
+            foreach (var saida in await _notaSaidaRepository.BuscarSaidaFornecedorPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+                Item(saida.Id_Fornecedor).ValorSaida += saida.ValorSaida;
+            foreach (var devolucao in await _notaSaidaRepository.BuscarDevolucaoFornecedorPor(lojasId, dataInicial, dataFinal, m1, m2, m3, m4, m5, nivel))
+                Item(devolucao.Id_Fornecedor).ValorDevolucao += devolucao.ValorDevolucao;
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 60, "P", "Sql", "Ok", $"Analytics: compras, devoluções e bonificações de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
+
+            foreach (var verba in await _receberVerbaRepository.BuscarVerbaRecebidaFornecedorPor(lojasId, dataInicial, dataFinal))
+                Item(verba.FornecedorId).ValorVerba += verba.Valor;
+            foreach (var tempo in await _notaEntradaSaidaRepository.BuscarTempoEntregaFornecedorPor(lojasId, dataInicial, dataFinal))
+                Item(tempo.FornecedorId).TempoEntrega = tempo.TempoEntrega;
+            var prazos = await _pagarFornecedorRepository.BuscarPrazoMedioPagamentoFornecedoPor(lojasId, dataInicial, dataFinal);
+            foreach (var prazo in prazos)
+                Item(prazo.FornecedorId, prazo.RazaoSocial).PrazoMedio = prazo.PrazoMedio;
+            var fornecedor = new Pelrifen.Domain.Dtos.Analytics.DashboardFornecedorDTO
+            {
+                TotalQuantidadePedido = itens.Values.Sum(x => x.QuantidadePedido),
+                TotalPedido = itens.Values.Sum(x => x.ValorPedido),
+                TotalNaoEntreguePedido = itens.Values.Sum(x => x.NaoEntreguePedido),
+                TotalEntregaParcialPedido = itens.Values.Sum(x => x.EntregaParcialPedido),
+                TotalEntregaTotalPedido = itens.Values.Sum(x => x.EntregaTotalPedido),
+                TotalEntrada = itens.Values.Sum(x => x.ValorEntrada),
+                TotalSaida = itens.Values.Sum(x => x.ValorSaida),
+                TotalDevolucao = itens.Values.Sum(x => x.ValorDevolucao),
+                TotalBonificacao = itens.Values.Sum(x => x.ValorBonificacao),
+                TotalVerba = itens.Values.Sum(x => x.ValorVerba),
+                TotalSaldoTroca = (await _estoqueRepository.BuscarEstoqueTotalPor(lojasId, dataFinal, m1, m2, m3, m4, m5, nivel)).SaldoTroca,
+                PrazoMedio = prazos.Count != 0 ? (int)Math.Round(prazos.Average(x => x.PrazoMedio)) : 0,
+                Itens = new(itens.Values.ToList()),
+            };
+            await _hubClientAppService.HubProgressBar(hubConnection, forConnectionId, 90, "P", "Sql", "Ok", $"Analytics: verbas, tempo de entrega e prazos de {dataInicial:dd/MM/yyyy} a {dataFinal:dd/MM/yyyy}.");
+            return fornecedor;
         }
 
         /// <summary>

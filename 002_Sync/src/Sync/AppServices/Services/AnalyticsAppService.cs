@@ -1141,7 +1141,7 @@ namespace Sync.AppServices.Services
             // sent, even when no block ran.
             Enviar(dados, null, null, Domain.Enums.AnalyticsNotifyTyteEnum.AllFacthDone);
 
-            // The Analytics dashboards (ReportCode 0 to 3 and 6, other codes refused) are what the UI reads from JsonValue.
+            // The Analytics dashboards (ReportCode 0 to 3, 5 and 6, other codes refused) are what the UI reads from JsonValue.
             var dashboard = await GetDashboard(hubConnection, forConnectionId, filter);
             (retorno.ReportCode, retorno.IsSuccess, retorno.Message, retorno.JsonValue, retorno.StartQueryTime, retorno.EndQueryTime) = (dashboard.ReportCode, dashboard.IsSuccess, dashboard.Message, dashboard.JsonValue, dashboard.StartQueryTime, dashboard.EndQueryTime);
             // retorno holds the block results without the notify connection ids that dados
