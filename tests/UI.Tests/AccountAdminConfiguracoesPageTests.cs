@@ -15,18 +15,6 @@ namespace UI.Tests;
 /// </summary>
 public class AccountAdminConfiguracoesPageTests : PageTestContext
 {
-    private readonly List<(string Title, string Message, EToastLevel Level)> _toasts = new();
-
-    public AccountAdminConfiguracoesPageTests()
-    {
-        var notification = new NotificationAppService();
-        notification.ShowToastTrigger += (t, m, l) => _toasts.Add((t, m, l));
-        Services.AddSingleton(notification);
-    }
-
-    private static void Click<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
-        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
-
     [Fact]
     public void HomeMenuOpensOnlyTheModulesOfTheContractRole()
     {
@@ -56,7 +44,7 @@ public class AccountAdminConfiguracoesPageTests : PageTestContext
         cut.FindAll("input[type=password]")[1].Change("Nova@1234");
         cut.Find("form").Submit();
 
-        cut.WaitForAssertion(() => Assert.Contains(_toasts, t => t.Level == EToastLevel.Success));
+        cut.WaitForAssertion(() => Assert.Contains(Toasts, t => t.Level == EToastLevel.Success));
         Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Put && r.Path == "v5/usuario/redefinirsenha/3/Nova@1234");
     }
 
@@ -108,7 +96,7 @@ public class AccountAdminConfiguracoesPageTests : PageTestContext
         cut.FindAll(".e-dlg-container button").First(b => b.TextContent.Trim() == "Bloquear").Click();
 
         cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Put && r.Path == "v5/usuario/bloquear/3"));
-        Assert.Contains(_toasts, t => t.Level == EToastLevel.Success);
+        Assert.Contains(Toasts, t => t.Level == EToastLevel.Success);
     }
 
     [Fact]

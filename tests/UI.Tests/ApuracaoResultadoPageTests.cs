@@ -20,18 +20,11 @@ namespace UI.Tests;
 /// </summary>
 public class ApuracaoResultadoPageTests : PageTestContext
 {
-    private readonly List<(string Title, string Message, EToastLevel Level)> _toasts = new();
 
     public ApuracaoResultadoPageTests()
     {
-        var notification = new NotificationAppService();
-        notification.ShowToastTrigger += (t, m, l) => _toasts.Add((t, m, l));
-        Services.AddSingleton(notification);
         Api.Reply("v5/empresa/lojas/A,I/True", new[] { new EmpresaLojaOutputDTO { LojaId = 1, NumeroLoja = "001", Status = "A" } });
     }
-
-    private static void Click<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
-        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
 
     [Fact]
     public void DashboardShowsTheCardsAndPostsTheActionPlanWithTheAnalyses()
@@ -56,7 +49,7 @@ public class ApuracaoResultadoPageTests : PageTestContext
         Assert.Contains("\"lojas\":\"001\"", body);
         Assert.Contains("\"item\":1,\"resultado\":true", body);
         Assert.Contains("\"item\":2,\"resultado\":false", body);
-        Assert.Contains(_toasts, t => t.Level == EToastLevel.Sucesso);
+        Assert.Contains(Toasts, t => t.Level == EToastLevel.Sucesso);
     }
 
     [Fact]
@@ -142,7 +135,7 @@ public class ApuracaoResultadoPageTests : PageTestContext
 
         cut.FindAll("tr.e-row")[0].Click();
         cut.FindAll("button[title=Gerar]")[0].Click();
-        cut.WaitForAssertion(() => Assert.Contains(_toasts, t => t.Level == EToastLevel.Warning && t.Message.Contains("CORRIGIR")));
+        cut.WaitForAssertion(() => Assert.Contains(Toasts, t => t.Level == EToastLevel.Warning && t.Message.Contains("CORRIGIR")));
         Assert.DoesNotContain(Api.Requests, r => r.Method == HttpMethod.Post);
 
         cut.FindAll("tr.e-row")[1].Click();

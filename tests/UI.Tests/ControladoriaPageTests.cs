@@ -15,18 +15,7 @@ namespace UI.Tests;
 /// </summary>
 public class ControladoriaPageTests : PageTestContext
 {
-    private readonly List<(string Title, string Message, EToastLevel Level)> _toasts = new();
     private static readonly EmpresaLojaOutputDTO[] Lojas = { new() { LojaId = 1, NumeroLoja = "001", Status = "A" } };
-
-    public ControladoriaPageTests()
-    {
-        var notification = new NotificationAppService();
-        notification.ShowToastTrigger += (t, m, l) => _toasts.Add((t, m, l));
-        Services.AddSingleton(notification);
-    }
-
-    private static void Click<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
-        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
 
     [Fact]
     public void MonitoramentoFinanceiroShowsTheDaysOfTheMonth()
@@ -61,7 +50,7 @@ public class ControladoriaPageTests : PageTestContext
 
         var cut = Render<Controladoria.Orcamento.Alterar>(p => p.Add(x => x.Id, 4));
         cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Path == "v5/orcamento/4"));
-        Assert.DoesNotContain(_toasts, t => t.Level is EToastLevel.Error or EToastLevel.Danger);
+        Assert.DoesNotContain(Toasts, t => t.Level is EToastLevel.Error or EToastLevel.Danger);
 
         Click(cut, "Salvar");
 
@@ -89,7 +78,7 @@ public class ControladoriaPageTests : PageTestContext
             cut.WaitForAssertion(() => Assert.Contains(Api.Requests, r => r.Method == HttpMethod.Delete && r.Path == "v5/orcamento/4"));
         else
         {
-            Assert.Contains(_toasts, t => t.Message == "Permissão de Acesso Negado.");
+            Assert.Contains(Toasts, t => t.Message == "Permissão de Acesso Negado.");
             Assert.DoesNotContain(Api.Requests, r => r.Method == HttpMethod.Delete);
         }
     }

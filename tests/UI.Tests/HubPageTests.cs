@@ -23,7 +23,6 @@ namespace UI.Tests;
 /// </summary>
 public class HubPageTests : PageTestContext
 {
-    private readonly List<(string Title, string Message, EToastLevel Level)> _toasts = new();
     private readonly List<object> _sent = new();
     private static readonly EmpresaLojaOutputDTO[] Lojas =
     {
@@ -34,9 +33,6 @@ public class HubPageTests : PageTestContext
 
     public HubPageTests()
     {
-        var notification = new NotificationAppService();
-        notification.ShowToastTrigger += (t, m, l) => _toasts.Add((t, m, l));
-        Services.AddSingleton(notification);
         Services.GetRequiredService<HubClientState>().SetState(true, "Orbis Sync360 Online");
         Hub.ActionAnalitycsHub += f => _sent.Add(f);
         Hub.ActionGetLogTransacao += f => _sent.Add(("GetLogTransacao", f));
@@ -82,7 +78,7 @@ public class HubPageTests : PageTestContext
 
         cut.InvokeAsync(() => Hub.OnAnalitycsHub(new AnalyticsDTO { ReportCode = 1, IsSuccess = false, Message = "Relatório 1 não disponível." }));
 
-        cut.WaitForAssertion(() => Assert.Contains(_toasts, t => t.Message == "Relatório 1 não disponível." && t.Level == EToastLevel.Warning));
+        cut.WaitForAssertion(() => Assert.Contains(Toasts, t => t.Message == "Relatório 1 não disponível." && t.Level == EToastLevel.Warning));
     }
 
     [Fact]

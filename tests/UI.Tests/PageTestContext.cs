@@ -9,6 +9,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Pelrifen.Domain.Enums;
+using Pelrifen.UI.Web.AppServices.Services;
 using Pelrifen.Domain.Utils;
 using Pelrifen.UI.Web.AppServices.Extensions;
 using Pelrifen.UI.Web.Providers;
@@ -54,6 +57,8 @@ public abstract class PageTestContext : BunitContext
 
     protected ApiHandler Api { get; } = new();
     protected HttpClient Http { get; }
+    /// <summary>The toasts the pages raised, in order.</summary>
+    protected List<(string Title, string Message, EToastLevel Level)> Toasts { get; } = new();
 
     protected PageTestContext()
     {
@@ -78,8 +83,14 @@ public abstract class PageTestContext : BunitContext
             ["HubServicesUrl"] = "http://127.0.0.1:5080/hub",
             ["ReportUrl"] = "http://127.0.0.1:5080/report/",
         }).Build());
+        var notification = new NotificationAppService();
+        notification.ShowToastTrigger += (t, m, l) => Toasts.Add((t, m, l));
+        Services.AddSingleton(notification);
         SignIn("SysAdmin");
     }
+
+    protected static void Click<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
+        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
 
     /// <summary>Puts a token in localStorage as the sign-in page does (claims as stubs/ApiServer/Account.cs issues them);
     /// <paramref name="role"/> "A,B" gives the array form.</summary>

@@ -4,7 +4,7 @@ using System.Text.Json;
 namespace Sync.AppServices.Services
 {
     /// <summary>
-    /// The dashboards that the UI's Analytics pages read (ReportCode 0 stores, 1 mercadológico), handed on by GetReports.
+    /// The dashboards that the UI's Analytics pages read (ReportCode 0 to 3, 5 and 6; see GetDashboard), handed on by GetReports.
     /// </summary>
     public partial class AnalyticsAppService
     {
